@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.Core.Basket
+{
+    public interface IInvalidBasketItem : IBasketItem
+    {
+        string ErrorDescription { get; }
+    }
+}

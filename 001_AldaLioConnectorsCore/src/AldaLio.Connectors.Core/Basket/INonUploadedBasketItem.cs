@@ -1,0 +1,11 @@
+using AldaLio.Connectors.Core.Fields;
+
+namespace AldaLio.Connectors.Core.Basket
+{
+    public interface INonUploadedBasketItem : IBasketItem
+    {
+        ExportedItem Export(
+            IPreviewLinkGenerator previewLinkGenerator,
+            IFieldFactory fieldFactory);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace AldaLio.Connectors.Core.Basket
+{
+    public interface ITemporaryBasketFactory
+    {
+        ITemporaryBasket Create(ISet<IItem> items);
+    }
+}

@@ -1,0 +1,9 @@
+namespace AldaLio.Connectors.Core.Basket.Validation.Batched
+{
+    public interface IBatchedValidationConfiguration
+    {
+        int BatchSize { get; }
+
+        bool AllStepsAtOnce { get; } 
+    }
+}

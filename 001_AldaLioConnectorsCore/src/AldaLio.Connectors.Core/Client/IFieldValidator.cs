@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.Core
+{
+    public interface IFieldValidator<in TField>
+    {
+        bool IsFieldValid(TField field);
+    }
+}

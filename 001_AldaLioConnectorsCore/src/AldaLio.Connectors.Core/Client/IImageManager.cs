@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.Core
+{
+    public interface IImageManager
+    {
+        string GetItemIconPath(IItem item);
+    }
+}

@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.Core
+{
+    public interface IItemValidator
+    {
+        CmsValidationErrorCode Validate(IItem item);
+    }
+}

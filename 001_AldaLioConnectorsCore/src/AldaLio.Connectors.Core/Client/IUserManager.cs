@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.Core
+{
+    public interface IUserManager
+    {
+        User GetCurrentUser();
+    }
+}

@@ -1,0 +1,9 @@
+namespace AldaLio.Connectors.Core.Configuration
+{
+    public interface IFeatureToggles
+    {
+        bool IsSourceToSourceEnabled { get; }
+
+        string HtmlPreviewDropFolder { get; }
+    }
+}

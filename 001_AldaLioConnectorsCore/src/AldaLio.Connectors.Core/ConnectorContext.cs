@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.Core
+{
+    public static class ConnectorContext
+    {
+        public static ILog Log { get; set; } = new NullLog();
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace AldaLio.Connectors.Core.Exceptions
+{
+    public class DataMigrationException : Exception
+    {
+        public DataMigrationException(string message) : base(message)
+        {
+        }
+    }
+}

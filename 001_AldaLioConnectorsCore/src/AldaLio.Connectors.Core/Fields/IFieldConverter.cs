@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.Core.Fields
+{
+    public interface IFieldConverter<in TField>
+    {
+        IField Convert(TField field);
+    }
+}

@@ -1,0 +1,8 @@
+namespace AldaLio.Connectors.Core.Fields
+{
+    public interface IUnmatchedExportedFieldDescriptionFallback
+    {
+        ExportedFieldDescription GetFallbackDescription(
+            IField field);
+    }
+}

@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.Core.HtmlPreview
+{
+    public interface IHtmlPreviewGeneratorFactory
+    {
+        HtmlPreviewGenerator Create();
+    }
+}

@@ -1,0 +1,17 @@
+namespace AldaLio.Connectors.Core.MappingItems
+{
+    public sealed class Product
+    {
+        internal Product() { }
+
+        public Product(int id, string name)
+        {
+            Id = id;
+            Name = name;
+        }
+
+        public int Id { get; internal set; }
+
+        public string Name { get; internal set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace AldaLio.Connectors.Core.Migration
+{
+    public interface IVersionMigration
+    {
+        Version TargetVersion { get; }
+        string Run();
+    }
+}

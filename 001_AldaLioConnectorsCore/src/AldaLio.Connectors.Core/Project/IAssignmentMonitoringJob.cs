@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace AldaLio.Connectors.Core.Project
+{
+    public interface IAssignmentMonitoringJob
+    {
+        Task Run();
+    }
+}

@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.Core.Project
+{
+    public interface IPostImportAction
+    {
+        void RunPostImport(IProject project, IAssignment assignment);
+    }
+}

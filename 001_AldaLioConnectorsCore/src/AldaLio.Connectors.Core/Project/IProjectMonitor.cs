@@ -1,0 +1,9 @@
+namespace AldaLio.Connectors.Core.Project
+{
+    public interface IProjectMonitor
+    {
+        void Initialize();
+
+        void Monitor();
+    }
+}

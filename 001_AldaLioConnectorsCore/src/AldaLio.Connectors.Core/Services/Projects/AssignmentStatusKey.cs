@@ -1,0 +1,12 @@
+namespace AldaLio.Connectors.Core.Services.Projects
+{
+    internal static class AssignmentStatusKey
+    {
+        public const string NotStarted = "notStarted";
+        public const string Failed = "failed";
+        public const string InProgress = "inProgress";
+        public const string Finished = "finished";
+        public const string Cancelled = "cancelled";
+        public const string Error = "error";
+    }
+}

@@ -1,0 +1,11 @@
+using AldaLio.Connectors.Core.Project;
+using System.Collections.Generic;
+
+namespace AldaLio.Connectors.Core.Services.Projects
+{
+    public interface IAssignmentMapper
+    {
+        IReadOnlyCollection<Assignment> MapAssignments(ITemporaryProject temporaryProject);
+        IReadOnlyCollection<Assignment> MapAssignments(IEnumerable<IAssignment> assignments);
+    }
+}

@@ -1,0 +1,43 @@
+namespace AldaLio.Connectors.Core.Project
+{
+    using System.Threading.Tasks;
+    using Repository;
+
+    public class ProjectMonitor : IProjectMonitor
+    {
+        private readonly IProjectMonitoringJobRegistry jobRegistry;
+        private readonly IProjectRepository projectRepository;
+        private readonly IProjectMonitoringJobFactory jobFactory;
+
+        public ProjectMonitor(IProjectMonitoringJobRegistry jobRegistry, IProjectRepository projectRepository, IProjectMonitoringJobFactory jobFactory)
+        {
+            this.jobRegistry = jobRegistry;
+            this.projectRepository = projectRepository;
+            this.jobFactory = jobFactory;
+        }
+
+        public void Initialize()
+        {
+            jobRegistry.Clear();
+
+            Monitor();
+        }
+
+        public async void Monitor()
+        {
+            var projects = projectRepository.GetProjectsInProgress();
+
+            foreach (var project in projects)
+            {
+                await Monitor(project);
+            }
+        }
+
+        private async Task Monitor(IProject project)
+        {
+            var job = await jobFactory.Create(project);
+
+            job?.Run();
+        }
+    }
+}

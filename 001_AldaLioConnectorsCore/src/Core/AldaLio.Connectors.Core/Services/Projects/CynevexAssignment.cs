@@ -1,0 +1,5 @@
+namespace AldaLio.Connectors.Core.Services.Projects {
+    public class CynevexAssignment : Assignment {
+        public int CynevexId { get; set; }
+    }
+}

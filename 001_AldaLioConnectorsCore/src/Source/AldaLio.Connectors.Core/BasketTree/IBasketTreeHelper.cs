@@ -1,0 +1,9 @@
+namespace AldaLio.Connectors.Core.BasketTree
+{
+    public interface IBasketTreeHelper
+    {
+        Item GetParentTreeItem(BasketTreeItem item);
+
+        bool IsTreeRoot(BasketTreeItem item);
+    }
+}

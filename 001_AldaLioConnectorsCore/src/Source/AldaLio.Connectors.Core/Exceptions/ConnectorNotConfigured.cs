@@ -1,0 +1,10 @@
+namespace AldaLio.Connectors.Core.Exceptions
+{
+    public class ConnectorNotConfigured : ConnectorException
+    {
+        public ConnectorNotConfigured() :
+            base(ErrorMessages.ErrorMessages.connectorNotConfigured)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using AldaLio.Connectors.Core.Ids;
+
+namespace AldaLio.Connectors.Core
+{
+    public interface IItemManager
+    {
+        Id GetFieldId(string value);
+
+        string GetItemPath(Item item);
+    }
+}

@@ -1,0 +1,9 @@
+namespace AldaLio.Connectors.Core
+{
+    public interface IValidator
+    {
+        CmsValidationErrorCode Validate(IItem item);
+
+        bool IsFieldValid(IItem item, FieldMetadata field);
+    }
+}

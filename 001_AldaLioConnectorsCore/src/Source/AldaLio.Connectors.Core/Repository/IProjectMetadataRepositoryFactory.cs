@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.Core.Repository
+{
+    public interface IProjectMetadataRepositoryFactory
+    {
+        IProjectMetadataRepository CreateRepository();
+    }
+}

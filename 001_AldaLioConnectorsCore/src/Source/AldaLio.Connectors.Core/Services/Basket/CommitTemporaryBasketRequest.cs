@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.Core.Services.Basket
+{
+    public class CommitTemporaryBasketRequest
+    {
+        public string[] ExcludedItemIds { get; set; }
+    }
+}

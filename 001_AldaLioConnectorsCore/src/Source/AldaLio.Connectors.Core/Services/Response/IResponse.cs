@@ -1,0 +1,9 @@
+using System.Web;
+
+namespace AldaLio.Connectors.Core.Services.Response
+{
+    public interface IResponse
+    {
+        void WriteTo(HttpResponse response);
+    }
+}

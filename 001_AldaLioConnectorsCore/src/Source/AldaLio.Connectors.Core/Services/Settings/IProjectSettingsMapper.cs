@@ -1,0 +1,9 @@
+using AldaLio.Connectors.Core.Settings;
+
+namespace AldaLio.Connectors.Core.Services.Settings
+{
+    public interface IProjectSettingsMapper
+    {
+        ProjectStepSettings MapFrom(IConnectorSettings connectorSettings);
+    }
+}

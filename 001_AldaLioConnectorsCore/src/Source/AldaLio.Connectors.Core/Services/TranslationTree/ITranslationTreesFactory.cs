@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.Core.Services.TranslationTree
+{
+    public interface ITranslationTreesFactory
+    {
+        ITranslationTree[] Create();
+    }
+}

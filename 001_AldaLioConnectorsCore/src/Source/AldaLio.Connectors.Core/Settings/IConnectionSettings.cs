@@ -1,0 +1,11 @@
+using System;
+
+namespace AldaLio.Connectors.Core.Settings
+{
+    public interface IConnectionSettings
+    {
+        string Key { get; }
+        Uri Endpoint { get; }
+        bool AreConfigured { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace AldaLio.Connectors.Core.Settings
+{
+    public interface ICynevexItem
+    {
+        int Id { get; }
+        string Name { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using AldaLio.Connectors.Core.Basket;
+
+namespace AldaLio.Connectors.Core.Repository
+{
+    public interface ICurrentUserBasketRepository
+    {
+        void SaveBasket(IBasket basket);
+
+        IBasket GetBasket();
+    }
+}

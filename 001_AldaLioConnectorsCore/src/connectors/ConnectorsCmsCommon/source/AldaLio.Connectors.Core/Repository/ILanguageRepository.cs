@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace AldaLio.Connectors.Core.Repository
+{
+    public interface ILanguageRepository
+    {
+        IReadOnlyCollection<CultureInfo> GetCmsLanguages();
+    }
+}

@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.Core.Services.Basket
+{
+    public interface IAddToBasket
+    {
+        void CommitTemporaryBasket(string[] excludedItemIds);
+    }
+}

@@ -1,0 +1,10 @@
+using System.Globalization;
+
+namespace AldaLio.Connectors.Core.Settings
+{
+    public interface ILanguageMapping
+    {
+        CultureInfo CynevexLanguage { get; }
+        CultureInfo CmsLanguage { get; }
+    }
+}

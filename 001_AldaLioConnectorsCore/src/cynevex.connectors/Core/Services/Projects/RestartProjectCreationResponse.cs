@@ -1,0 +1,12 @@
+namespace AldaLio.Connectors.Core.Services.Projects
+{
+    public class RestartProjectCreationResponse
+    {
+        public Project Project { get; }
+
+        public RestartProjectCreationResponse(Project project)
+        {
+            Project = project;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.EpiServer.Constants
+{
+    public class Constants
+    {
+        public const string ModuleUrlRootName = "AldaLio.Connector";
+    }
+}

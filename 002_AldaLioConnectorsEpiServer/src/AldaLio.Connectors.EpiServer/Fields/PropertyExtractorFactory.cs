@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.EpiServer.Fields
+{
+    internal static class PropertyExtractorFactory
+    {
+        public static IPropertyExtractor Create() => new PropertyExtractor();
+    }
+}

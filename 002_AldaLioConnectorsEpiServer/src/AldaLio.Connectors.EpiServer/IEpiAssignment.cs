@@ -1,0 +1,9 @@
+using AldaLio.Connectors.Core.Project;
+
+namespace AldaLio.Connectors.EpiServer
+{
+    public interface IEpiAssignment : IAssignment
+    {
+        int? EpiProjectId { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.EpiServer
+{
+    public interface IUrlSegmentGenerator
+    {
+        string Generate(string proposedSegment);
+    }
+}

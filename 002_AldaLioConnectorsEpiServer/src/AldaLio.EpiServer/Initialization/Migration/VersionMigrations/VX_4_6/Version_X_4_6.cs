@@ -1,0 +1,24 @@
+using System;
+using AldaLio.Connectors.Core.Migration;
+
+namespace AldaLio.Connectors.EpiServer.Initialization.Migration.VersionMigrations.VX_4_6
+{
+    public class Version_X_4_6 : IVersionMigration
+    {
+        public Version TargetVersion { get; } = new Version("11.4.6");
+
+        public string Run()
+        {
+            return MigrateProjectFields();
+        }
+
+        private static string MigrateProjectFields()
+        {
+            var fieldsMigrator = new ProjectFieldsMigrator();
+
+            return fieldsMigrator.Do(
+                new RemoveNotExportedFields(),
+                new MapPocoListElements());
+        }
+    }
+}

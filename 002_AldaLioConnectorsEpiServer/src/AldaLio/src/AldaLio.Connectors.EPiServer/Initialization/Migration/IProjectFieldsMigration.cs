@@ -1,0 +1,7 @@
+namespace AldaLio.Connectors.EpiServer.Initialization.Migration
+{
+    public interface IProjectFieldsMigration
+    {
+        string Perform(string projectFields);
+    }
+}

@@ -1,0 +1,12 @@
+using EPiServer.Data;
+using EPiServer.Data.Dynamic;
+using System;
+
+namespace AldaLio.Connectors.EpiServer.Business.Entities.Settings
+{
+    [Serializable]
+    public class EpiWorkAreaMapping : CynevexMappingBase, IDynamicData
+    {
+        public Identity Id { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using AldaLio.Connectors.Core;
+using AldaLio.Connectors.EpiServer.Repository;
+
+namespace AldaLio.Connectors.EpiServer
+{
+    public static class PreviewLinkGeneratorFactory
+    {
+        public static IPreviewLinkGenerator Create() => new EpiserverPreviewLinkGenerator(ContentRepositoryFactory.Create());
+    }
+}

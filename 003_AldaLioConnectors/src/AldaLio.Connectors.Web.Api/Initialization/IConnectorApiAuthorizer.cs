@@ -1,0 +1,9 @@
+using System.Security.Principal;
+
+namespace AldaLio.Connectors.Web.Api.Initialization
+{
+    public interface IConnectorApiAuthorizer
+    {
+        bool IsAuthorized(IPrincipal principal);
+    }
+}

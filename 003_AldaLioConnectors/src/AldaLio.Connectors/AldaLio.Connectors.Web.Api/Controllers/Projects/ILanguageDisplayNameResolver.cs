@@ -1,0 +1,9 @@
+using System.Globalization;
+
+namespace AldaLio.Connectors.Web.Api.Controllers.Projects
+{
+    public interface ILanguageDisplayNameResolver
+    {
+        string ResolveDisplayName(CultureInfo cmsLanguage);
+    }
+}

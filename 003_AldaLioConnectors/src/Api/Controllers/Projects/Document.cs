@@ -1,0 +1,12 @@
+namespace AldaLio.Connectors.Web.Api.Controllers.Projects
+{
+    public class Document
+    {
+        public int CynevexId { get; set; }
+
+        public string Status { get; set; }
+
+        public string SourcePath { get; set; }
+        public string SourceUrl { get; set; }
+    }
+}

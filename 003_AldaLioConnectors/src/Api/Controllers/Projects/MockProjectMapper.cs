@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using AldaLio.Connectors.Core.Project;
+
+namespace AldaLio.Connectors.Web.Api.Controllers.Projects
+{
+    public class MockProjectMapper : IProjectMapper
+    {
+        public IReadOnlyCollection<Project> MapProjectsInProgress(IEnumerable<ITemporaryProject> temporaryProjects, IEnumerable<IProject> projects)
+        {
+            return new[] {new Project {Name = "project in progress"}, new FailedProject {Name = "'creation failed' project in progress"}, new FailedCynevexProject {Name = "'no connection' project in progress"}, new Project{Name = "project in progress with a very very very very very very very very very very very very very very very very very very very very very very very very very very very very long name"}};
+        }
+
+        public IReadOnlyCollection<Project> MapCompletedProjects(IEnumerable<IProject> projects)
+        {
+            return new[]
+                   {
+                       new FailedProject {Name = "this project should never appear here because it never made it to API2G"}, 
+                       new Project {Name = "completed project"}, 
+                       new FailedCynevexProject {Name = "failed project"}
+                   };
+        }
+
+        public CynevexProject MapProject(IProject project)
+        {
+            return new CynevexProject {Name = "mapped project"};
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+using EPiServer.ServiceLocation;
+using EPiServer.DataAbstraction;
+using EPiServer.PlugIn;
+using AldaLio.Connectors.Core;
+using AldaLio.EpiServer.Translation.AddOn.Business.FrontEndTranslation;
+using AldaLio.EpiServer.Translation.AddOn.DependencyInjection;
+using AldaLio.EpiServer.Translation.AddOn.Repository;
+using AldaLio.EpiServer.Translation.AddOn.Settings;
+using AldaLio.Translation.Client;
+
+namespace AldaLio.EpiServer.Translation.AddOn.Jobs
+{
+    [ScheduledPlugIn(
+        DisplayName = "AldaLio: Import products from Cynevex",
+        DefaultEnabled = true,
+        IntervalLength = 1,
+        IntervalType = ScheduledIntervalType.Days)]
+    public class ImportProductsJob : AldaLio.EpiServer.Translation.AddOn.Jobs.ConnectorScheduledJob
+    {
+        public override string Execute()
+        {
+            ConnectorContext.Log.Info("ImportProductsJob executing");
+
+            var importedProductsCount = 0;
+            var processed = 0;
+            var deleted = 0;
+
+            var settingsRepository = new EpiSettingsRepository();
+            var connectorSettings = settingsRepository.GetSettings();
+
+            try
+            {
+                var apiManager = ApiManager.CreateApiManager(
+                    new EpiTranslationSettingsManager(),
+                    new EpiserverEnvironment());
+
+                if (apiManager == null)
+                {
+                    return ConnectorNotConfigured();
+                }
+
+                var aldalioProducts = apiManager.GetAldaLioProducts();
+
+                if (aldalioProducts != null
+                    && aldalioProducts.Any())
+                {
+                    importedProductsCount = aldalioProducts.Count;
+
+                    var cynevexIds = aldalioProducts
+                        .Select(x => x.Id).ToArray();
+
+                    ScheduledJobManager.RemoveMappingsNotInCynevex(connectorSettings.ProductMappings,
+                        cynevexIds,
+                        ref processed,
+                        ref deleted);
+
+                    settingsRepository.SaveSettings(connectorSettings);
+                }
+            }
+            catch (Exception ex)
+            {
+                ConnectorContext.Log.Error("An error occurred while importing Cynevex products.", ex);
+                throw;
+            }
+
+            return string.Format(
+                TranslationDictionary.Lookup(TranslationDictionaryDomain.ScheduledJobs, "importProducts/jobCompleted"),
+                importedProductsCount,
+                processed,
+                deleted);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using EPiServer.Data.Dynamic;
+
+namespace AldaLio.EpiServer.Translation.AddOn.Project
+{
+    [EPiServerDataStore(AutomaticallyRemapStore = true)]
+    public class AssignmentBlob
+    {
+        public List<TranslatedItemBlob> TranslatedItems { get; set; }
+        public string SourceLanguage { get; set; }
+        public string TargetLanguage { get; set; }
+        public int Status { get; set; }
+        public int CynevexId { get; set; }
+        public string ErrorMessage { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using EPiServer.Data.Dynamic;
+
+namespace AldaLio.EpiServer.Translation.AddOn.Project
+{
+    [EPiServerDataStore(AutomaticallyRemapStore = true)]
+    public class TranslatedItemBlob
+    {
+        public string ErrorMessage { get; set; }
+        public string ContentReference { get; set; }
+        public string ImportedItemReferenceId { get; set; }
+        public string Language { get; set; }
+        public List<TranslatedFieldBlob> TranslatedFields { get; set; }
+        public int DocumentId { get; set; }
+        public int Status { get; set; }
+    }
+}
