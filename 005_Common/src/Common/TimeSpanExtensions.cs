@@ -9,7 +9,7 @@ namespace AldaLio.Translation.Client
 			return new TimeSpan(dividend.Ticks / divisor);
 		}
 
-		public static TimeSpan Max(TimeSpan time1, TimeSpan time2)
+		public static TimeSpan Max(this TimeSpan time1, TimeSpan time2)
 		{
 			if (TimeSpan.Compare(time1, time2) == 1)
 				return time1;

@@ -791,7 +791,7 @@ namespace AldaLio.Translation.Client
                 throw new ArgumentException(String.Format("The source document with ID {0} is included more than once.", duplicateSourceDocumentId.Value));
             }
 
-            ValidatedDocument invalidDocument = sourceDocuments.FirstOrDefault(d => d.Status != ValidatedDocumentStatus.NewAndValid);
+            ValidatedDocument invalidDocument = sourceDocuments.FirstOrDefault(d => d.Status != DocumentValidationStatus.Succeeded);
             if (invalidDocument != null)
             {
                 throw new ArgumentException(String.Format("Document with ID {0} contains errors, discovered during validation.", invalidDocument.Id));
@@ -1057,7 +1057,7 @@ namespace AldaLio.Translation.Client
             foreach (KeyValuePair<CreatingProject, TaskCompletionSource<object>> creatingProject in CreatingProjects)
             {
                 PendingProject pendingInfo = pendingProjects.FirstOrDefault(p => p.CorrelationId == creatingProject.Key.CorrelationId);
-                if (pendingInfo == null || pendingInfo.Status != PendingProjectStatus.Active)
+                if (pendingInfo == null || pendingInfo.Status != Contracts.ProjectStatus.Active)
                 {
                     TaskCompletionSource<object> waiting;
                     CreatingProjects.TryRemove(creatingProject.Key, out waiting);
@@ -1246,6 +1246,7 @@ namespace AldaLio.Translation.Client
             switch (status)
             {
                 case Contracts.ProjectStatus.Active:
+                case Contracts.ProjectStatus.InProgress:
                     return ProjectStatus.Active;
                 case Contracts.ProjectStatus.Finished:
                     return ProjectStatus.Finished;

@@ -9,7 +9,7 @@ namespace AldaLio.Translation.Client {
     internal static class ExceptionHelpers {
         //http://msdn.microsoft.com/en-us/library/dd997420.aspx
         //http://msdn.microsoft.com/en-us/library/dn589789.aspx
-        public static Exception MapHttpClientException (Exception originalException, bool isCancellationRequested = false) {
+        public static Exception MapHttpClientException (this Exception originalException, bool isCancellationRequested = false) {
             try {
                 ExceptionDispatchInfo.Capture (originalException).Throw ();
                 return originalException;
@@ -31,7 +31,7 @@ namespace AldaLio.Translation.Client {
             }
         }
 
-        public static void HandleCommonErrors (HttpResponseMessage response) {
+        public static void HandleCommonErrors (this HttpResponseMessage response) {
             if (response.IsSuccessStatusCode) {
                 return;
             }

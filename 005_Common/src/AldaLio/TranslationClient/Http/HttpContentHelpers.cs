@@ -13,7 +13,7 @@ namespace AldaLio.Translation.Client {
                 DateTimeFormat = new DateTimeFormat ("o")
             };
 
-        public static HttpContent Create<T> (T content) {
+        public static HttpContent Create<T> (this T content) {
             var serializer = new DataContractJsonSerializer (typeof (T), SerializationSettings);
             Stream stream = new MemoryStream ();
 
