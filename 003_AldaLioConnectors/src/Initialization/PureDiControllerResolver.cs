@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Web.Http.Controllers;
+using AldaLio.Connectors.Core;
 using AldaLio.Connectors.Core.Configuration;
 using AldaLio.Connectors.Core.Repository;
 using AldaLio.Connectors.Web.Api.Controllers.Projects;
 using AldaLio.Connectors.Core.Project;
+using AldaLio.Connectors.Core.Services.Projects;
 
 namespace AldaLio.Connectors.Web.Api.Initialization
 {
@@ -18,6 +20,9 @@ namespace AldaLio.Connectors.Web.Api.Initialization
         protected abstract IDocumentPathResolver CreateDocumentPathResolver();
         protected abstract ILanguageDisplayNameResolver CreateLanguageDisplayNameResolver();
         protected abstract IDocumentImporter CreateDocumentImporter();
+        protected abstract IProjectFieldsRepository CreateProjectFieldsRepository();
+        protected abstract IUserManager CreateUserManager();
+        protected abstract IEnumerable<IPostReimportAction> GetPostReimportActions();
 
         protected PureDiControllerResolver(IFeatureToggles featureToggles, ITestingToggles testingToggles)
         {
@@ -55,7 +60,8 @@ namespace AldaLio.Connectors.Web.Api.Initialization
 
         private IHttpController CreateDocumentsController()
         {
-            return new ReImportController(CreateProjectRepository(), CreateProjectMapper(), CreateDocumentImporter());
+            return new ReImportController(CreateProjectRepository(), CreateProjectMapper(), CreateDocumentImporter(),
+                CreateProjectFieldsRepository(), CreateUserManager(), GetPostReimportActions());
         }
 
         private IProjectMapper CreateProjectMapper()

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using AldaLio.Connectors.Core.Project;
+using AldaLio.Connectors.Core.Services.Projects;
+using Project = AldaLio.Connectors.Core.Services.Projects.Project;
 
 namespace AldaLio.Connectors.Web.Api.Controllers.Projects
 {
@@ -23,6 +25,16 @@ namespace AldaLio.Connectors.Web.Api.Controllers.Projects
         public CynevexProject MapProject(IProject project)
         {
             return new CynevexProject {Name = "mapped project"};
+        }
+
+        public Project MapProject(ITemporaryProject project)
+        {
+            return new Project {Name = "mapped project"};
+        }
+
+        public ProjectInfo MapToProjectInfo(IProject project)
+        {
+            return new ProjectInfo(0, project.Id, "mapped project", "inProgress");
         }
     }
 }

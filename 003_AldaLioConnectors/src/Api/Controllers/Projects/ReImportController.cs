@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Http;
+using AldaLio.Connectors.Core;
 using AldaLio.Connectors.Core.Project;
 using AldaLio.Connectors.Core.Repository;
+using AldaLio.Connectors.Core.Services.Projects;
 using AldaLio.Connectors.Web.Api.Filters;
 
 namespace AldaLio.Connectors.Web.Api.Controllers.Projects
@@ -15,12 +18,19 @@ namespace AldaLio.Connectors.Web.Api.Controllers.Projects
         private readonly IProjectRepository projectRepository;
         private readonly IProjectMapper projectMapper;
         private readonly IDocumentImporter documentImporter;
+        private readonly IProjectFieldsRepository projectFieldsRepository;
+        private readonly IUserManager userManager;
+        private readonly IEnumerable<IPostReimportAction> postReimportActions;
 
-        public ReImportController(IProjectRepository projectRepository, IProjectMapper projectMapper, IDocumentImporter documentImporter)
+        public ReImportController(IProjectRepository projectRepository, IProjectMapper projectMapper, IDocumentImporter documentImporter,
+            IProjectFieldsRepository projectFieldsRepository, IUserManager userManager, IEnumerable<IPostReimportAction> postReimportActions)
         {
             this.projectRepository = projectRepository;
             this.projectMapper = projectMapper;
             this.documentImporter = documentImporter;
+            this.projectFieldsRepository = projectFieldsRepository;
+            this.userManager = userManager;
+            this.postReimportActions = postReimportActions;
         }
 
         [HttpPut]
@@ -40,7 +50,7 @@ namespace AldaLio.Connectors.Web.Api.Controllers.Projects
                 return NotFound();
             }
 
-            await project.ReimportDocumentAsync(projectRepository, documentImporter, reImportRequest.DocumentId, reImportRequest.AssignmentId,
+            await project.ReImportDocument(projectRepository, projectFieldsRepository, documentImporter, userManager, postReimportActions, reImportRequest.DocumentId, reImportRequest.AssignmentId,
                                                 assignment.TargetLanguageMapping.CmsLanguage.Name);
 
             var refreshedProject = projectRepository.FindProject(reImportRequest.ProjectId);

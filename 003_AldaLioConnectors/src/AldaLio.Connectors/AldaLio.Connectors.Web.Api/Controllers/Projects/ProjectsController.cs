@@ -1,6 +1,7 @@
 using System.Web.Http;
 using AldaLio.Connectors.Core.Configuration;
 using AldaLio.Connectors.Core.Repository;
+using AldaLio.Connectors.Core.Services.Projects;
 
 namespace AldaLio.Connectors.Web.Api.Controllers.Projects
 {
@@ -30,7 +31,7 @@ namespace AldaLio.Connectors.Web.Api.Controllers.Projects
         public IHttpActionResult GetProjectsInProgress()
         {
             var temporaryProjects = projectRepository.GetAllTemporaryProjects();
-            var projects = projectRepository.GetAllProjects();
+            var projects = projectRepository.GetProjectsInProgress();
             var mapedProjects = projectMapper.MapProjectsInProgress(temporaryProjects, projects);
 
             return Ok(new ProjectsGetResponse(mapedProjects));
@@ -39,7 +40,7 @@ namespace AldaLio.Connectors.Web.Api.Controllers.Projects
         [Route("completed")]
         public IHttpActionResult GetCompletedProjects()
         {
-            var completedProjects = projectRepository.GetAllProjects();
+            var completedProjects = projectRepository.GetCompletedProjects();
             var mappedProjects = projectMapper.MapCompletedProjects(completedProjects);
 
             return Ok(new ProjectsGetResponse(mappedProjects));
