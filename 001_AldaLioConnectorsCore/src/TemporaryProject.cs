@@ -136,13 +136,13 @@ namespace AldaLio.Connectors.Core.Project
             }
         }
 
-        private static IEnumerable<IAssignment> MapApiAssignmentsToClientAssignments(Assignment apiAssignment, IList<ITemporaryProjectItem> items, IEnumerable<Settings.ILanguageMapping> targetLanguagesMappings, IAssignmentFactory assignmentFactory)
+        private static IEnumerable<IAssignment> MapApiAssignmentsToClientAssignments(Api.Assignment apiAssignment, IList<ITemporaryProjectItem> items, IEnumerable<Settings.ILanguageMapping> targetLanguagesMappings, IAssignmentFactory assignmentFactory)
         {
             return targetLanguagesMappings.Select(targetLanguageMapping
                 => assignmentFactory.CreateFrom(apiAssignment, items.ToArray(), targetLanguageMapping)).ToList();
         }
 
-        private IEnumerable<Settings.ILanguageMapping> GetTargetLanguageMappingsFor(Assignment apiAssignment)
+        private IEnumerable<Settings.ILanguageMapping> GetTargetLanguageMappingsFor(Api.Assignment apiAssignment)
         {
             return Metadata.TargetLanguages
                 .Where(tl => tl.CynevexLanguage.Name == apiAssignment.TargetLanguage.Name);

@@ -8,7 +8,7 @@ namespace AldaLio.Connectors.Core.Configuration
     /// <summary>
     /// Implementation of a web.config based configuration.
     /// </summary>
-    public class WebConfigConfiguration : IFeatureToggles, IEndpointConfiguration, IBatchedValidationConfiguration
+    public class WebConfigConfiguration : IFeatureToggles, IEndpointConfiguration, IBatchedValidationConfiguration, ITestingToggles, IConnectorConfiguration
     {
         private readonly NameValueCollection appSettings;
 
@@ -81,6 +81,18 @@ namespace AldaLio.Connectors.Core.Configuration
 
         /// <inheritdoc />
         public string HtmlPreviewDropFolder => GetStringOrDefault(FeatureKey("HtmlPreviewDropFolder"));
+
+        /// <inheritdoc />
+        public bool IsNewProjectsOverviewEnabled => GetBoolOrDefault(FeatureKey("EnableNewProjectsOverview"));
+
+        /// <inheritdoc />
+        public bool IsProjectMockDataEnabled => GetBoolOrDefault(FeatureKey("EnableProjectMockData"));
+
+        /// <inheritdoc />
+        public bool IsApiAuthorizationDisabled => GetBoolOrDefault(FeatureKey("DisableApiAuthorization"));
+
+        /// <inheritdoc />
+        public bool IsAttributeRouteMappingDisabled => GetBoolOrDefault(ConfigKey("DisableAttributeRouteMapping"));
 
         /// <inheritdoc />
         public int BatchSize => GetInteger(ConfigKey("Basket.Parallelism")) ?? 15;

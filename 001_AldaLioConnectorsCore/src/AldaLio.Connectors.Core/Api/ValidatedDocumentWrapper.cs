@@ -17,7 +17,7 @@ namespace AldaLio.Connectors.Core.Api
 
         public DocumentValidationStatus Status => validatedDocument.Status;
 
-        public IReadOnlyCollection<string> Errors => validatedDocument.Status == DocumentValidationStatus.TranslationFailed ?
+        public IReadOnlyCollection<string> Errors => validatedDocument.Status == DocumentValidationStatus.Failed ?
             validatedDocument.Errors.Select(e => e.Message).ToList() : new List<string>();
     }
 }

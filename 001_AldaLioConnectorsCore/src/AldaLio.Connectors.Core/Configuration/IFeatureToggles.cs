@@ -5,5 +5,7 @@ namespace AldaLio.Connectors.Core.Configuration
         bool IsSourceToSourceEnabled { get; }
 
         string HtmlPreviewDropFolder { get; }
+
+        bool IsNewProjectsOverviewEnabled { get; }
     }
 }

@@ -15,7 +15,7 @@ namespace AldaLio.Connectors.Core.Basket
         /// <param name="cmsValidationErrorCode">Validation code.</param>
         /// <param name="isSelected">If set as selected.</param>
         public NonUploadedBasketItem(IItem item, CmsValidationErrorCode cmsValidationErrorCode, bool isSelected)
-            : base(item.Id, item.Name, item.Version, item.ParentId, item.TemplateId, cmsValidationErrorCode, item.Language, isSelected, item.CreatedDate, item.ModifiedDate)
+            : base(item.Id, item.Name, item.Version, item.ParentId, item.TemplateId, cmsValidationErrorCode, item.Language, isSelected, item.CreatedDate, item.ModifiedDate, (item as IBasketItem)?.DbVersion)
         {
         }
 

@@ -50,7 +50,7 @@ namespace AldaLio.Connectors.Core.Api
                 {
                     newProject = await Translation.Client.Project.WaitForCreationAsync(projectId.ToString());
                 }
-                catch (ProjectNotFoundException)
+                catch (Translation.Client.ProjectNotFoundException)
                 {
                     newProject = await this.SendCreationRequest(metadata, projectId, validatedDocumentsIds, demoMode, targetCultures);
                 }
@@ -103,20 +103,20 @@ namespace AldaLio.Connectors.Core.Api
 
                 var account = InvoicingAccount.AvailableAccounts.Value.GetAwaiter().GetResult().FirstOrDefault(x => metadata.AccountId == x.Id);
                 var terminology = Translation.Client.Terminology.AvailableTerminologies.Value.GetAwaiter().GetResult().FirstOrDefault(x => metadata.TerminologyId == x.Id);
-                var service = Product.SupportedProducts.Value.GetAwaiter().GetResult().FirstOrDefault(x => metadata.ServiceId == x.Id);
-                var workArea = WorkArea.SupportedWorkAreas.Value.GetAwaiter().GetResult().FirstOrDefault(x => metadata.WorkAreaId == x.Id);
+                var service = Product.SupportedProducts.Value.GetAwaiter().GetResult().FirstOrDefault(x => metadata.ServiceId == x.Id) ?? Product.Default;
+                var workArea = WorkArea.SupportedWorkAreas.Value.GetAwaiter().GetResult().FirstOrDefault(x => metadata.WorkAreaId == x.Id) ?? WorkArea.Empty;
 
                 return await Translation.Client.Project.CreateAsync(
                     new System.Collections.ObjectModel.ReadOnlyCollection<ValidatedDocument>(documents),
                     targetCultures,
                     correlationId: projectId.ToString(),
-                    projectName: metadata.Title,
+                    title: metadata.Title,
                     briefing: metadata.Briefing ?? string.Empty,
-                    reference: string.Empty,
+                    purchaseOrderNumber: string.Empty,
                     deadline: metadata.Deadline,
                     account: account,
                     terminology: terminology,
-                    service: service,
+                    product: service,
                     workArea: workArea);
             }
             catch (Exception exception)

@@ -32,7 +32,7 @@ namespace AldaLio.Connectors.Core.Api
                 var document = await this.clientLibrary.FindDocument(item.DocumentId, CancellationToken.None);
                 var validatedDocument = await document.Validate(CancellationToken.None);
 
-                return validatedDocument.Status == DocumentValidationStatus.Invalid
+                return validatedDocument.Status == DocumentValidationStatus.Failed
                     ? ToInvalidBasketItem(item, validatedDocument)
                     : new ValidBasketItem(item);
             }

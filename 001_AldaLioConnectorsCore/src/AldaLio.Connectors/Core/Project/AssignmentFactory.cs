@@ -12,7 +12,7 @@ namespace AldaLio.Connectors.Core.Project
 
         protected static ILanguageMapping CreateSourceLanguageMapping(Api.Assignment apiAssignment, ITemporaryProjectItem[] projectItems)
         {
-            return new LanguageMapping(
+            return new Settings.LanguageMapping(
                 new CultureInfo(projectItems.First().Language.CmsLanguage.Name),
                 apiAssignment.SourceLanguage);
         }

@@ -11,5 +11,7 @@ namespace AldaLio.Connectors.Core.Exceptions
         protected ConnectorException(string message, Exception innerException) : base(message, innerException)
         {
         }
+
+        public virtual string TranslationKey => null;
     }
 }

@@ -23,7 +23,7 @@ namespace AldaLio.Connectors.Core.Services.Projects {
         private Assignment MapAssignment(ITemporaryProject temporaryProject, CultureInfo targetLanguage) {
             var sourceLanguage = temporaryProject.Items.First().Language.CmsLanguage;
             return new Assignment {
-                Status = temporaryProject.Status == AssignmentStatus.InProgress ? "notStarted" : "failed",
+                Status = temporaryProject.Status == TemporaryProjectStatus.UnderCreation ? "notStarted" : "failed",
                 TargetLanguageDisplayName = this.languageDisplayNameResolver.ResolveDisplayName(
                     targetLanguage),
                 SourceLanguageDisplayName = this.languageDisplayNameResolver.ResolveDisplayName(

@@ -2,7 +2,7 @@ namespace AldaLio.Connectors.Core.Services.Projects {
     using System;
     using System.Linq;
     using Api;
-    using Basket;
+    using AldaLio.Connectors.Core.Basket;
     using Repository;
     using Core.Settings;
 

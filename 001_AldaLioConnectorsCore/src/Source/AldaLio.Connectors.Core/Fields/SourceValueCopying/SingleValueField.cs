@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using AldaLio.Connectors.Core.Exceptions;
 using AldaLio.Connectors.Core.Ids;
 
 namespace AldaLio.Connectors.Core.Fields

@@ -5,6 +5,7 @@ using AldaLio.Connectors.Core.Repository;
 using AldaLio.Connectors.Core.Services.Response;
 using AldaLio.Connectors.Core.Services.Settings;
 using AldaLio.Connectors.Core.Settings;
+using LanguageMapping = AldaLio.Connectors.Core.Services.Settings.LanguageMapping;
 
 namespace AldaLio.Connectors.Core.Services.Basket
 {

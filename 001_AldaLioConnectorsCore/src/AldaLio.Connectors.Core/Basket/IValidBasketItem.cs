@@ -1,0 +1,6 @@
+namespace AldaLio.Connectors.Core.Basket
+{
+    public interface IValidBasketItem : IUploadedBasketItem
+    {
+    }
+}

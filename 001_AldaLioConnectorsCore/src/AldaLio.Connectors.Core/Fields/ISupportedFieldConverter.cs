@@ -1,0 +1,6 @@
+namespace AldaLio.Connectors.Core.Fields
+{
+    public interface ISupportedFieldConverter<in TField> : IFieldConverter<TField>, IFieldSupportCheck
+    {
+    }
+}
