@@ -54,8 +54,11 @@ namespace EPiServer.Data
     [InitializableModule]
     public class DataInitialization : IInitializableModule
     {
+        // Creates (or remaps) the stores of the [EPiServerDataStore] classes, as the CMS does at start.
         public void Initialize(InitializationEngine context)
         {
+            foreach (var t in context.types.Where(t => !t.IsAbstract && t.GetCustomAttribute<Dynamic.EPiServerDataStoreAttribute>() != null))
+                Dynamic.DynamicDataStoreFactory.Instance.GetStore(t);
         }
 
         public void Uninitialize(InitializationEngine context)
@@ -320,8 +323,10 @@ namespace EPiServer.Data.Dynamic
 
         internal Identity NewIdentity() => new Identity(nextId++, Guid.NewGuid());
 
+        // Public properties with a setter (a private one too, on the class that declares it), except the identity.
         internal static IEnumerable<PropertyInfo> Mapped(Type t)
             => t.GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Select(p => p.DeclaringType == t ? p : p.DeclaringType.GetProperty(p.Name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly) ?? p)
                 .Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0 && !(p.Name == "Id" && p.PropertyType == typeof(Identity)));
 
         internal static JToken ToToken(object value) => value == null ? JValue.CreateNull() : JToken.FromObject(value, Serializer);

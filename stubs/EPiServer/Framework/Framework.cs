@@ -47,9 +47,11 @@ namespace EPiServer.Framework.Initialization
     public class InitializationEngine
     {
         private readonly List<IInitializableModule> modules = new List<IInitializableModule>();
+        internal List<Type> types;
 
         internal void Initialize(IEnumerable<Type> types)
         {
+            this.types = types.ToList();
             var candidates = types.Where(t => !t.IsAbstract && typeof(IInitializableModule).IsAssignableFrom(t)
                                               && t.GetCustomAttribute<InitializableModuleAttribute>() != null)
                 .OrderBy(t => t.FullName).ToList();
