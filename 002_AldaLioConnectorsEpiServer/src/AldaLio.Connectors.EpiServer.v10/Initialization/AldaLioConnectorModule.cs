@@ -1,11 +1,15 @@
 using System;
+using System.Web.Http;
 using EPiServer.Data;
 using EPiServer.Data.Dynamic;
 using EPiServer.Framework;
 using EPiServer.Framework.Initialization;
 using AldaLio.Connectors.Core;
+using AldaLio.Connectors.Core.Configuration;
+using AldaLio.Connectors.EpiServer.Initialization.Api;
 using AldaLio.Connectors.EpiServer.Initialization.Migration;
 using AldaLio.Connectors.EpiServer.Repository.Entities;
+using AldaLio.Connectors.Web.Api.Initialization;
 
 namespace AldaLio.Connectors.EpiServer.Initialization
 {
@@ -19,6 +23,7 @@ namespace AldaLio.Connectors.EpiServer.Initialization
             RunDataMigrations();
             EnsureDatabaseViewsExist();
             StartMonitoringProjects();
+            StartConnectorApi();
         }
 
         private static void ConfigureLogging()
@@ -49,6 +54,20 @@ namespace AldaLio.Connectors.EpiServer.Initialization
             catch (Exception ex)
             {
                 ConnectorContext.Log.Error("Could not start project monitoring.", ex);
+            }
+        }
+
+        private static void StartConnectorApi()
+        {
+            try
+            {
+                var configuration = new WebConfigConfiguration();
+                var controllerResolver = new EpiserverPureDiControllerResolver(configuration, configuration);
+                new ConnectorApiInitializer(GlobalConfiguration.Configuration, new AuthorizeIfLoggedIn(), controllerResolver, configuration).Initialize();
+            }
+            catch (Exception ex)
+            {
+                ConnectorContext.Log.Error("Could not start the connector API.", ex);
             }
         }
 

@@ -15,8 +15,6 @@ namespace AldaLio.Connectors.EpiServer.Handlers
     /// </summary>
     public class ExceptionToZipHandler : IHttpHandler
     {
-        private readonly IContentRepository contentRepository = new EpiContentRepository(EPiServer.ServiceLocation.ServiceLocator.Current.GetInstance<EPiServer.IContentLoader>(), EPiServer.ServiceLocation.ServiceLocator.Current.GetInstance<EPiServer.Core.IContentVersionRepository>());
-
         /// <summary>
         /// Processes the request.
         /// </summary>
@@ -31,13 +29,13 @@ namespace AldaLio.Connectors.EpiServer.Handlers
                 context.Response.End();
                 return;
             }
-            var repository = new EpiProjectRepository(contentRepository);
+            var repository = ProjectRepositoryFactory.Create();
             var project = repository.FindProject(parsedProjectId);
             if (project == null)
             { 
                 ConnectorContext.Log.Warning($"ExceptionToZipHandler not able to find project with ID: {projectId}"); 
             }
-            var translationSettings = (EpiserverConnectorSettings) new EpiConnectorSettingsRepository().GetConnectorSettings();
+            var translationSettings = (EpiserverConnectorSettings) ConnectorSettingsRepositoryFactory.Create().GetConnectorSettings();
 
             var logFileContents = FeedbackHelper.GetLogFileContents();
 

@@ -42,7 +42,7 @@ namespace AldaLio.Connectors.EpiServer.Handlers
                 WasCreatedInDemoMode = project.DemoMode,
                 HasError = project.HasError,
                 WasImported = project.Imported,
-                Metadata = ProjectDiagnosticMetadata.FromMetadata(project.Metadata),
+                Metadata = ProjectDiagnosticMetadata.FromMetadata(project),
                 Status = project.Status,
                 Url = project.Url.ToString(),
                 WordCount = project.WordsNumber
@@ -75,7 +75,7 @@ namespace AldaLio.Connectors.EpiServer.Handlers
 
         public string OwnerName { get; set; }
 
-        public static ProjectDiagnosticMetadata FromMetadata(IProjectMetadata metadata)
+        public static ProjectDiagnosticMetadata FromMetadata(IProject metadata)
         {
             if (metadata == null)
             {
@@ -85,13 +85,12 @@ namespace AldaLio.Connectors.EpiServer.Handlers
             {
                 AccountId = metadata.AccountId,
                 Deadline = metadata.Deadline,
-                ProductId = metadata.ProductId,
+                ProductId = metadata.ServiceId,
                 WorkAreaId = metadata.WorkAreaId,
                 TerminologyId = metadata.TerminologyId,
-                PurchaseOrderNumber = metadata.PurchaseOrderNumber,
                 Briefing = metadata.Briefing,
                 Title = metadata.Title,
-                TargetLanguages = metadata.TargetLanguages.Select(l => l.Name).ToList(),
+                TargetLanguages = metadata.Assignments.Select(a => a.TargetLanguageMapping.CmsLanguage.Name).ToList(),
                 OwnerLogin = metadata.Owner.Login,
                 OwnerName = metadata.Owner.FullName
             };

@@ -46,10 +46,7 @@ namespace AldaLio.Connectors.EpiServer.Handlers
             return new TranslationSettingDiagnosticData
             {
                 ConnectionKey = settings.ConnectionSettings?.Key,
-                ConnectionEndpointUrl = settings.ConnectionSettings?.Url?.OriginalString,
-                DemoModeEnabled = settings.ConnectionSettings?.IsDemoMode,
-                ProjectNamePrefix = settings.GlobalSettings.ProjectNamePrefix,
-                MaximumBasketItems = settings.GlobalSettings.BasketItemLimit,
+                ConnectionEndpointUrl = settings.ConnectionSettings?.Endpoint?.OriginalString,
                 CultureMappings = settings.LanguageMappings
                     .Select(CultureMappingDiagnosticData.FromEpiCultureMapping)
                     .ToList(),
@@ -59,16 +56,15 @@ namespace AldaLio.Connectors.EpiServer.Handlers
                 WorkAreaMappings = settings.WorkAreaMappings
                     .Select(GetCynevexMappingShortInfo)
                     .ToList(),
-                ProductMappings = settings.ProductMappings
+                ProductMappings = settings.ServiceMappings
                     .Select(GetCynevexMappingShortInfo)
                     .ToList(),
                 InvoicingAccountMappings = settings.InvoicingAccountMappings
                     .Select(GetCynevexMappingShortInfo)
                     .ToList(),
-                ExcludedPageTypeIds = settings.FieldSettings.ExcludedPageTypeIds,
                 ExcludedBlockTypeIds = settings.FieldSettings.ExcludedBlockTypeIds,
-                ExcludedFieldIds = settings.FieldSettings.ExcludedFieldIds,
-                ExcludedMetadataPropertyIds = settings.FieldSettings.ExcludedMetadataPropertyIds
+                ExcludedFieldIds = settings.FieldSettings.ExcludedPageTypePropertyIds,
+                ExcludedMetadataPropertyIds = settings.FieldSettings.ExcludedMetadataProperties
                     .Select(id => id.ToString())
                     .ToList()
             };

@@ -41,12 +41,12 @@ namespace AldaLio.Connectors.EpiServer.Repository
 
         private IBasket ToBasket(BasketEntity basketEntity, User owner)
         {
-            return new Basket(owner, GetBasketItems(basketEntity), checkoutMetadataRepository);
+            return new Core.Basket.Basket(owner, GetBasketItems(basketEntity), checkoutMetadataRepository);
         }
 
         private IBasket ToBasket(BasketEntity basketEntity)
         {
-            return new Basket(new User(basketEntity.Owner), GetBasketItems(basketEntity), checkoutMetadataRepository);
+            return new Core.Basket.Basket(new User(basketEntity.Owner, string.Empty), GetBasketItems(basketEntity), checkoutMetadataRepository);
         }
 
         private static IReadOnlyCollection<BasketItem> GetBasketItems(BasketEntity basketEntity)

@@ -30,6 +30,7 @@ using System.Runtime.InteropServices;
 //
 [assembly: AssemblyVersion(AssemblyInfo.EpiserverMajorVersion + AssemblyInfo.ConnectorMinorAndBuildVersion)]
 [assembly: AssemblyFileVersion(AssemblyInfo.EpiserverMajorVersion + AssemblyInfo.ConnectorMinorAndBuildVersion)]
+[assembly: AssemblyInformationalVersion(AssemblyInfo.EpiserverMajorVersion + AssemblyInfo.ConnectorMinorAndBuildVersion)]
 
 [assembly: InternalsVisibleTo("AldaLio.Connectors.EpiServer.11.Test")]
 

@@ -2,8 +2,14 @@ namespace AldaLio.Connectors.EpiServer.Business.FrontEndTranslation
 {
     public enum TranslationDictionaryDomain
     {
+        Common,
+        ShowBasket,
         ShowTransaction,
-        ScheduledJobs
+        ShowProjects,
+        Admin,
+        ScheduledJobs,
+        Status,
+        Support
     }
 
     public interface ITranslationDictionary

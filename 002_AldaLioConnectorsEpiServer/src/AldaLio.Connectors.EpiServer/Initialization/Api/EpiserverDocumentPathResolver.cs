@@ -5,7 +5,7 @@ using EPiServer.Web.Routing;
 using AldaLio.Connectors.Core.Api;
 using AldaLio.Connectors.Core.Ids;
 using AldaLio.Connectors.EpiServer.Extensions;
-using AldaLio.Connectors.Web.Api.Controllers.Projects;
+using AldaLio.Connectors.Core;
 using CoreContentReference = EPiServer.Core.ContentReference;
 
 namespace AldaLio.Connectors.EpiServer.Initialization.Api

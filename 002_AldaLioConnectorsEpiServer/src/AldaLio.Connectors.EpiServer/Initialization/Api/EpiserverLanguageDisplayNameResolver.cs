@@ -1,7 +1,7 @@
 using System.Globalization;
 using EPiServer.DataAbstraction;
 using EPiServer.ServiceLocation;
-using AldaLio.Connectors.Web.Api.Controllers.Projects;
+using AldaLio.Connectors.Core.Services.Projects;
 
 namespace AldaLio.Connectors.EpiServer.Initialization.Api
 {

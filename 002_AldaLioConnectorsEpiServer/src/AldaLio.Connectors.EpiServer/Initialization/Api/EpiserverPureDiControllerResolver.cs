@@ -1,13 +1,15 @@
+using System.Collections.Generic;
 using EPiServer;
 using EPiServer.Core;
 using EPiServer.ServiceLocation;
+using AldaLio.Connectors.Core;
 using AldaLio.Connectors.Core.Api;
 using AldaLio.Connectors.Core.Configuration;
 using AldaLio.Connectors.Core.Project;
 using AldaLio.Connectors.Core.Repository;
 using AldaLio.Connectors.Core.Settings;
 using AldaLio.Connectors.EpiServer.Repository;
-using AldaLio.Connectors.Web.Api.Controllers.Projects;
+using AldaLio.Connectors.Core.Services.Projects;
 using AldaLio.Connectors.Web.Api.Initialization;
 
 namespace AldaLio.Connectors.EpiServer.Initialization.Api
@@ -21,8 +23,7 @@ namespace AldaLio.Connectors.EpiServer.Initialization.Api
         
         protected override IProjectRepository CreateProjectRepository()
         {
-            var epiContentRepository = GetEpiContentRepository();
-            return new EpiProjectRepository(epiContentRepository);
+            return ProjectRepositoryFactory.Create();
         }
         
         protected override IDocumentPathResolver CreateDocumentPathResolver()
@@ -37,23 +38,26 @@ namespace AldaLio.Connectors.EpiServer.Initialization.Api
         
         protected override IDocumentImporter CreateDocumentImporter()
         {
-            IConnectorSettingsRepository settingsRepository = new EpiConnectorSettingsRepository();
-            var contentRepository = ServiceLocator.Current.GetInstance<IContentRepository>();
-            var urlSegmentGenerator = new UrlSegmentGenerator();
-            var connectionSettings = settingsRepository.GetConnectorSettings().ConnectionSettings;
+            IConnectorSettingsRepository settingsRepository = ConnectorSettingsRepositoryFactory.Create();
             var episerverEnvironment = new EpiserverEnvironment();
             
-            var apiManager = new ApiManager(connectionSettings, episerverEnvironment);
-            var epiInstanceCreator = new EpiItemImporter(contentRepository, urlSegmentGenerator);
-            var epiContentRepository = GetEpiContentRepository();
-            var epiItemManager = new EpiItemManager(epiContentRepository);
-            return new DocumentImporter(apiManager, epiInstanceCreator, epiItemManager);
+            var apiManager = new ApiManager(TranslationClientLibraryFactory.Create(settingsRepository, episerverEnvironment));
+            return new DocumentImporter(apiManager, ItemImporterFactory.Create());
         }
-        
-        private EpiContentRepository GetEpiContentRepository()
+
+        protected override IProjectFieldsRepository CreateProjectFieldsRepository()
         {
-            return new EpiContentRepository(ServiceLocator.Current.GetInstance<IContentLoader>(),
-                ServiceLocator.Current.GetInstance<IContentVersionRepository>());
+            return ProjectFieldsRepositoryFactory.Create();
+        }
+
+        protected override IUserManager CreateUserManager()
+        {
+            return new EpiUserManager();
+        }
+
+        protected override IEnumerable<IPostReimportAction> GetPostReimportActions()
+        {
+            return PostReimportActionsFactoryFactory.Create().GetActions();
         }
     }
 }

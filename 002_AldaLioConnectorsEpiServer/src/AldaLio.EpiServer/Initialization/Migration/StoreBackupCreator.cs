@@ -7,6 +7,21 @@ namespace AldaLio.Connectors.EpiServer.Initialization.Migration
 {
     internal class StoreBackupCreator
     {
+        public void BackUp(IEnumerable<string> storeNames, string backupStoreSuffix)
+        {
+            foreach (var storeName in storeNames)
+            {
+                var storeToBackUp = DynamicDataStoreFactory.Instance.GetStore(storeName);
+                if (storeToBackUp == null) continue;
+
+                using (storeToBackUp)
+                using (var backupStore = CreateBackupStore(storeToBackUp, backupStoreSuffix))
+                {
+                    BackupPropertyBags(storeToBackUp.LoadAllAsPropertyBag().ToList(), backupStore);
+                }
+            }
+        }
+
         private static DynamicDataStore CreateBackupStore(DynamicDataStore storeToBackUp, string backupStoreSuffix)
         {
             var storeTypeBag = GetTypeBag(storeToBackUp);

@@ -20,7 +20,7 @@ namespace AldaLio.Connectors.EpiServer.Settings
 
         public static EpiserverConnectorSettings Empty(IEndpointConfiguration endpointConfiguration)
         {
-            return new EpiserverConnectorSettings(ConnectionSettings.Default(endpointConfiguration), new List<ILanguageMapping>(), NoCynevexMappings(), NoCynevexMappings(), NoCynevexMappings(), NoCynevexMappings(), new EpiserverFieldSettings(), enableEpiserverProjects: false);
+            return new EpiserverConnectorSettings(Core.Settings.ConnectionSettings.Default(endpointConfiguration), new List<ILanguageMapping>(), NoCynevexMappings(), NoCynevexMappings(), NoCynevexMappings(), NoCynevexMappings(), new EpiserverFieldSettings(), enableEpiserverProjects: false);
         }
 
         private static List<CynevexItemMapping> NoCynevexMappings() => new List<CynevexItemMapping>();

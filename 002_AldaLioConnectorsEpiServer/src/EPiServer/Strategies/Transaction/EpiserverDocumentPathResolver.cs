@@ -5,7 +5,6 @@ using EPiServer.Core;
 using EPiServer.Web.Routing;
 using AldaLio.Connectors.Core;
 using AldaLio.Connectors.Core.Ids;
-using AldaLio.Connectors.Core.Resource;
 using AldaLio.Connectors.EpiServer.Extensions;
 using AldaLio.Connectors.EpiServer.Strategies.Transaction;
 

@@ -28,12 +28,12 @@ namespace AldaLio.Connectors.EpiServer
         {
             if (item.Id.ToContentReference().IsExternalProvider)
             {
-                return CmsValidationErrorCode.ExternalContentProvider;
+                return CmsValidationErrorCode.IsExternalContent;
             }
 
             if (HasEmptyRequiredFields(item))
             {
-               return CmsValidationErrorCode.EmptyRequiredFields;
+               return CmsValidationErrorCode.HasEmptyRequiredFields;
             }
 
             var pageContentType = this.contentTypeRepository
@@ -50,7 +50,7 @@ namespace AldaLio.Connectors.EpiServer
                 return GetValidationErrorCodeForBlockType(blockContentType);
             }
 
-            return CmsValidationErrorCode.None;
+            return CmsValidationErrorCode.NoError;
         }
 
         private bool HasEmptyRequiredFields(IItem item)
@@ -89,7 +89,7 @@ namespace AldaLio.Connectors.EpiServer
 
         private static CmsValidationErrorCode GetValidationErrorCode(bool isExcluded)
             => isExcluded
-                    ? CmsValidationErrorCode.FieldExcludedByUser
-                    : CmsValidationErrorCode.None;
+                    ? CmsValidationErrorCode.DisallowedByConfiguration
+                    : CmsValidationErrorCode.NoError;
     }
 }

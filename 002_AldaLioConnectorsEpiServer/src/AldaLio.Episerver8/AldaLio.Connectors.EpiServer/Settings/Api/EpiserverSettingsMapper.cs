@@ -1,6 +1,5 @@
 using AldaLio.Connectors.Core.Services.Settings;
 using AldaLio.Connectors.Core.Settings;
-using AldaLio.Connectors.Core.Settings.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

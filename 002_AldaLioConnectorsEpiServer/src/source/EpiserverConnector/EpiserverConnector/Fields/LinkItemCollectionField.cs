@@ -31,7 +31,7 @@ namespace AldaLio.Connectors.EpiServer.Fields
 
         private LinkItemCollection Links => property.Links ?? new LinkItemCollection();
 
-        public int WordCount => Links.Sum(l => l.Text.CountWords() + l.Title.CountWords());
+        public int WordCount => Links.Sum(l => WordCounter.CountWords(l.Text) + WordCounter.CountWords(l.Title));
         
         public bool IsBlank => Links.All(l => l.IsBlank());
 

@@ -4,7 +4,6 @@ using System.Linq;
 using EPiServer;
 using EPiServer.Data.Dynamic;
 using Newtonsoft.Json;
-using AldaLio.Connectors.Core.DynamicData;
 using AldaLio.Connectors.Core.Migration;
 using AldaLio.Connectors.EpiServer.Business.Entities.Settings;
 using AldaLio.Connectors.EpiServer.Business.Entities.Settings.Settings;

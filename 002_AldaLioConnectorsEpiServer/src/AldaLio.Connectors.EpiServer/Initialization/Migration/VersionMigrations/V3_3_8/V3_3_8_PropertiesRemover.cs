@@ -1,4 +1,4 @@
-using AldaLio.Connectors.Core;
+using AldaLio.Connectors.Core.Serialization;
 
 namespace AldaLio.Connectors.EpiServer.Initialization.Migration.VersionMigrations.V3_3_8
 {
