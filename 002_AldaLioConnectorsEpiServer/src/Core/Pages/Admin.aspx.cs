@@ -15,6 +15,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using EPiServer.Web;
 using AldaLio.Connectors.Core.Api;
+using AldaLio.Connectors.Core.Configuration;
 using AldaLio.Connectors.Core.Settings;
 using AldaLio.Connectors.EpiServer.Business.FrontEndTranslation;
 using AldaLio.Connectors.EpiServer.Extensions;
@@ -47,10 +48,6 @@ namespace AldaLio.Connectors.EpiServer.Pages
         protected CustomValidator keyValidator;
         protected TextBox tbConnectionEndpoint;
         protected CustomValidator endpointValidator;
-        protected CheckBox cbConnectionDemo;
-        protected TextBox tbProjectNamePrefix;
-        protected TextBox tbMaxBasketItemsNumber;
-        protected CheckBoxList PageTypesCbl;
         protected CheckBoxList BlockTypesCbl;
         protected CheckBoxList PropertiesCbl;
         protected CheckBoxList MetadataPropertyList;
@@ -72,10 +69,8 @@ namespace AldaLio.Connectors.EpiServer.Pages
 
         protected IApiManager CreateApiManager()
 		{
-			var repository = new EpiConnectorSettingsRepository();
-		    var connectorSettings = repository.GetConnectorSettings();
             var environment = new EpiserverEnvironment();
-            return new ApiManager(connectorSettings.ConnectionSettings, environment);
+            return new ApiManager(TranslationClientLibraryFactory.Create(ConnectorSettingsRepositoryFactory.Create(), environment));
 		}
 
         protected string ConnectorVersion { get; private set; }
@@ -98,7 +93,7 @@ namespace AldaLio.Connectors.EpiServer.Pages
 				}
 
 				var settings = Settings.ConnectionSettings;
-				if (settings?.Url == null && string.IsNullOrEmpty(settings?.Key))
+				if (settings?.Endpoint == null && string.IsNullOrEmpty(settings?.Key))
 				{
 					cynevexCultures = new List<CultureInfo>();
 					return cynevexCultures;
@@ -116,10 +111,6 @@ namespace AldaLio.Connectors.EpiServer.Pages
 
 		private void SetCblTexts()
         {
-            PageTypesCbl.HeaderText = TranslationDictionary.Lookup(TranslationDictionaryDomain.Admin, "pageTypeHeader");
-            PageTypesCbl.TextColumnHeader = TranslationDictionary.Lookup(TranslationDictionaryDomain.Admin, "type");
-            PageTypesCbl.CheckboxColumnHeader = TranslationDictionary.Lookup(TranslationDictionaryDomain.Admin, "included");
-
             BlockTypesCbl.HeaderText =
                 TranslationDictionary.Lookup(TranslationDictionaryDomain.Admin, "blockTypeHeader");
             BlockTypesCbl.TextColumnHeader = TranslationDictionary.Lookup(TranslationDictionaryDomain.Admin, "type");
@@ -219,25 +210,12 @@ namespace AldaLio.Connectors.EpiServer.Pages
 
         private void LoadSettings()
         {
-            var repository = new EpiConnectorSettingsRepository();
+            var repository = ConnectorSettingsRepositoryFactory.Create();
             Settings = (EpiserverConnectorSettings)repository.GetConnectorSettings();
 
             LoadConnectionSettings(Settings);
-            LoadGlobalSettings(Settings);
             LoadPropertySettings(Settings);
             LoadCynevexMapSettings(Settings);
-        }
-
-        private void LoadGlobalSettings(IConnectorSettings settings)
-        {
-            var globalSettings = settings.GlobalSettings;
-            if (globalSettings == null)
-            {
-                return;
-            }
-
-            tbProjectNamePrefix.Text = globalSettings.ProjectNamePrefix;
-            tbMaxBasketItemsNumber.Text = globalSettings.BasketItemLimit.ToString();
         }
 
         private void LoadConnectionSettings(IConnectorSettings settings)
@@ -249,14 +227,13 @@ namespace AldaLio.Connectors.EpiServer.Pages
             }
 
             tbConnectionKey.Text = connectionSettings.Key;
-            tbConnectionEndpoint.Text = connectionSettings.Url?.OriginalString;
-            cbConnectionDemo.Checked = connectionSettings.IsDemoMode;
+            tbConnectionEndpoint.Text = connectionSettings.Endpoint?.OriginalString;
         }
 
         private void LoadCynevexMapSettings(ConnectorSettings settings)
         {
             var connectionSettings = settings.ConnectionSettings;
-            if (connectionSettings?.Url != null && connectionSettings.Key != null)
+            if (connectionSettings?.Endpoint != null && connectionSettings.Key != null)
             {
                 LoadWorkAreas(settings);
                 LoadInvoicingAccounts(settings);
@@ -271,13 +248,13 @@ namespace AldaLio.Connectors.EpiServer.Pages
         private void LoadTerminologies(IConnectorSettings settings)
         {
             IApiManager client = CreateApiManager();
-            List<Terminology> terminologies = client != null ? client.GetAldaLioTerminologies() : new List<Terminology>();
+            IReadOnlyCollection<ICynevexItem> terminologies = client != null ? client.GetAldaLioTerminologies() : new List<ICynevexItem>();
             var data = new List<CheckboxListItemWithDefaultOption>();
 
-            foreach (Terminology term in terminologies)
+            foreach (ICynevexItem term in terminologies)
             {
                 CynevexItemMapping mapping = settings.TerminologyMappings.FirstOrDefault(x => x.CynevexId == term.Id);
-                data.Add(new CheckboxListItemWithDefaultOption(term.Id.ToString(), term.Name, mapping != null, mapping?.IsDefault ?? false));
+                data.Add(new CheckboxListItemWithDefaultOption(term.Id.ToString(), term.Name, mapping?.IsEnabled ?? false, mapping?.IsDefault ?? false));
             }
 
             TerminologiesCbl.BindData(data);
@@ -286,13 +263,13 @@ namespace AldaLio.Connectors.EpiServer.Pages
         private void LoadProducts(IConnectorSettings settings)
         {
             IApiManager client = CreateApiManager();
-            List<Product> products = client != null ? client.GetAldaLioProducts() : new List<Product>();
+            IReadOnlyCollection<ICynevexItem> products = client != null ? client.GetAldaLioServices() : new List<ICynevexItem>();
             var data = new List<CheckboxListItemWithDefaultOption>();
 
-            foreach (Product product in products)
+            foreach (ICynevexItem product in products)
             {
-                CynevexItemMapping mapping = settings.ProductMappings.FirstOrDefault(x => x.CynevexId == product.Id);
-                data.Add(new CheckboxListItemWithDefaultOption(product.Id.ToString(), product.Name, mapping != null, mapping?.IsDefault ?? false));
+                CynevexItemMapping mapping = settings.ServiceMappings.FirstOrDefault(x => x.CynevexId == product.Id);
+                data.Add(new CheckboxListItemWithDefaultOption(product.Id.ToString(), product.Name, mapping?.IsEnabled ?? false, mapping?.IsDefault ?? false));
             }
 
             ProductsCbl.BindData(data);
@@ -301,13 +278,13 @@ namespace AldaLio.Connectors.EpiServer.Pages
         private void LoadInvoicingAccounts(IConnectorSettings settings)
         {
             IApiManager client = CreateApiManager();
-            List<InvoicingAccount> invoicingAccounts = client != null ? client.GetAldaLioInvoicingAccounts() : new List<InvoicingAccount>();
+            IReadOnlyCollection<ICynevexItem> invoicingAccounts = client != null ? client.GetAldaLioInvoicingAccounts() : new List<ICynevexItem>();
             var data = new List<CheckboxListItemWithDefaultOption>();
 
-            foreach (InvoicingAccount account in invoicingAccounts)
+            foreach (ICynevexItem account in invoicingAccounts)
             {
                 CynevexItemMapping mapping = settings.InvoicingAccountMappings.FirstOrDefault(x => x.CynevexId == account.Id);
-                data.Add(new CheckboxListItemWithDefaultOption(account.Id.ToString(), account.Name, mapping != null, mapping?.IsDefault ?? false));
+                data.Add(new CheckboxListItemWithDefaultOption(account.Id.ToString(), account.Name, mapping?.IsEnabled ?? false, mapping?.IsDefault ?? false));
             }
 
             InvoicingAccountsCbl.BindData(data);
@@ -316,13 +293,13 @@ namespace AldaLio.Connectors.EpiServer.Pages
         private void LoadWorkAreas(IConnectorSettings settings)
         {
             IApiManager client = CreateApiManager();
-            List<WorkArea> workAreas = client != null ? client.GetAldaLioWorkareas() : new List<WorkArea>();
+            IReadOnlyCollection<ICynevexItem> workAreas = client != null ? client.GetAldaLioWorkareas() : new List<ICynevexItem>();
             var data = new List<CheckboxListItemWithDefaultOption>();
 
-            foreach (WorkArea workArea in workAreas)
+            foreach (ICynevexItem workArea in workAreas)
             {
                 CynevexItemMapping mapping = settings.WorkAreaMappings.FirstOrDefault(x => x.CynevexId == workArea.Id);
-                data.Add(new CheckboxListItemWithDefaultOption(workArea.Id.ToString(), workArea.Name, mapping != null, mapping?.IsDefault ?? false));
+                data.Add(new CheckboxListItemWithDefaultOption(workArea.Id.ToString(), workArea.Name, mapping?.IsEnabled ?? false, mapping?.IsDefault ?? false));
             }
 
             WorkAreasCbl.BindData(data);
@@ -337,10 +314,9 @@ namespace AldaLio.Connectors.EpiServer.Pages
             BlockType[] blockTypes = blockTypeRepository.List().ToArray();
             IEnumerable<ContentType> contentTypes = pageTypes.OfType<ContentType>().Concat(blockTypes);
 
-            LoadPageType(settings, pageTypes);
             LoadBlockType(settings, blockTypes);
             LoadProperties(settings, contentTypes);
-            LoadMetadataProperties(pageTypes, settings.FieldSettings.ExcludedMetadataPropertyIds);
+            LoadMetadataProperties(pageTypes, settings.FieldSettings.ExcludedMetadataProperties);
         }
 
         private void LoadProperties(EpiserverConnectorSettings settings, IEnumerable<ContentType> pageTypes)
@@ -356,7 +332,7 @@ namespace AldaLio.Connectors.EpiServer.Pages
                         .Select(p => new CheckboxListItem(
                                     p.ID.ToString(),
                                     localizedName + ": " + p.TranslateDisplayName(),
-                                    settings.FieldSettings.ExcludedFieldIds.All(id => id != p.ID)
+                                    settings.FieldSettings.ExcludedPageTypePropertyIds.All(id => id != p.ID)
                                        )
                         );
 
@@ -366,7 +342,7 @@ namespace AldaLio.Connectors.EpiServer.Pages
             PropertiesCbl.BindData(checkBoxListItems);
         }
 
-        private void LoadMetadataProperties(IEnumerable<PageType> pageTypes, IEnumerable<MetadataPropertyId> excludedPropertyIds)
+        private void LoadMetadataProperties(IEnumerable<PageType> pageTypes, IEnumerable<EpiserverContentTypeMetadataProperty> excludedPropertyIds)
         {
             IEnumerable<CheckboxListItem> items =
                 pageTypes.SelectMany(t =>
@@ -382,7 +358,7 @@ namespace AldaLio.Connectors.EpiServer.Pages
                             return new CheckboxListItem(
                                 metaItem.ToString(),
                                 $"{t.LocalizedName}: {p.DisplayName}",
-                                !excludedPropertyIds.Contains(metaItem)
+                                !excludedPropertyIds.Contains(new EpiserverContentTypeMetadataProperty(t.ID, p.Name))
                             );
                         }
                     )
@@ -402,17 +378,6 @@ namespace AldaLio.Connectors.EpiServer.Pages
             BlockTypesCbl.BindData(checkboxListItems);
         }
 
-        private void LoadPageType(EpiserverConnectorSettings settings, IEnumerable<PageType> pageTypes)
-        {
-            List<CheckboxListItem> checkboxListItems = pageTypes.Select(pageType =>
-                    new CheckboxListItem(
-                        pageType.ID.ToString(),
-                        pageType.Name,
-                        !settings.FieldSettings.ExcludedPageTypeIds.Contains(pageType.ID))).ToList();
-
-            PageTypesCbl.BindData(checkboxListItems);
-        }
-
         #endregion
 
         #region Save settings
@@ -429,45 +394,36 @@ namespace AldaLio.Connectors.EpiServer.Pages
             List<CynevexItemMapping> invoicingAccounts = GetCynevexItemMappings(InvoicingAccountsCbl);
             List<CynevexItemMapping> products = GetCynevexItemMappings(ProductsCbl);
             List<CynevexItemMapping> terminologies = GetCynevexItemMappings(TerminologiesCbl);
-            IEnumerable<int> excludedPageTypeIds =
-                PageTypesCbl.GetAllItems().Where(x => !x.IsChecked).Select(x => Int32.Parse(x.Id));
-
             IEnumerable<int> excludedBlockTypeIds =
                 BlockTypesCbl.GetAllItems().Where(x => !x.IsChecked).Select(x => Int32.Parse(x.Id));
 
             IEnumerable<int> excludedFieldIds =
                 PropertiesCbl.GetAllItems().Where(x => !x.IsChecked).Select(x => Int32.Parse(x.Id));
 
-            IEnumerable<MetadataPropertyId> excludedMetadataPropertyIds =
+            IEnumerable<EpiserverContentTypeMetadataProperty> excludedMetadataPropertyIds =
                 MetadataPropertyList.GetAllItems()
                                     .Where(i => !i.IsChecked)
-                                    .Select(i => MetadataPropertyId.Parse(i.Id));
+                                    .Select(i => MetadataPropertyId.Parse(i.Id))
+                                    .Select(m => new EpiserverContentTypeMetadataProperty(m.PageTypeId, m.MetadataPropertyName));
 
 
             var fieldSettings = new EpiserverFieldSettings(
-                excludedPageTypeIds,
-                excludedBlockTypeIds,
                 excludedFieldIds,
+                excludedBlockTypeIds,
                 excludedMetadataPropertyIds);
 
-            var contentSettings = new GlobalSettings(
-                tbProjectNamePrefix.Text,
-                Int32.TryParse(tbMaxBasketItemsNumber.Text,
-                out int maxBasketItemsNumber) ? maxBasketItemsNumber : 0
-            );
-
+            var repository = ConnectorSettingsRepositoryFactory.Create();
             var connectorSettings =
                 new EpiserverConnectorSettings(
-                    new ConnectionSettings(tbConnectionKey.Text, new Uri(tbConnectionEndpoint.Text), cbConnectionDemo.Checked),
-                    contentSettings,
+                    new ConnectionSettings(tbConnectionKey.Text, new WebConfigConfiguration()),
                     GetSelectedCultureMappings(),
                     terminologies,
                     workAreas,
                     products,
                     invoicingAccounts,
-                    fieldSettings);
+                    fieldSettings,
+                    ((EpiserverConnectorSettings)repository.GetConnectorSettings()).EnableEpiserverProjects);
 
-            var repository = new EpiConnectorSettingsRepository();
             repository.SaveSettings(connectorSettings);
             LoadSettings();
         }
@@ -476,7 +432,7 @@ namespace AldaLio.Connectors.EpiServer.Pages
         {
             return checkBoxList.GetAllItems().Cast<CheckboxListItemWithDefaultOption>()
                 .Where(x => x.IsChecked)
-                .Select(x => new CynevexItemMapping(Int32.Parse(x.Id), x.Name, x.IsDefault))
+                .Select(x => new CynevexItemMapping(Int32.Parse(x.Id), x.Name, x.IsDefault, x.IsChecked))
                 .ToList();
         }
 

@@ -17,6 +17,8 @@ namespace AldaLio.Connectors.EpiServer.Jobs
 
         protected string JobName => GetType().Name;
 
+        protected string Message { get; set; }
+
         public sealed override string Execute()
         {
             try
@@ -31,7 +33,7 @@ namespace AldaLio.Connectors.EpiServer.Jobs
                 var apiManager = new ApiManager(TranslationClientLibraryFactory.Create(settingsRepository, new EpiserverEnvironment()));
                 ConnectorContext.Log.Info($"Running {JobName} job.");
                 Execute(apiManager);
-                return TranslationDictionary.Lookup(TranslationDictionaryDomain.ScheduledJobs, "jobCompleted");
+                return Message ?? TranslationDictionary.Lookup(TranslationDictionaryDomain.ScheduledJobs, "jobCompleted");
             }
             catch (ConnectorNotConfigured)
             {

@@ -48,7 +48,7 @@ namespace AldaLio.Connectors.EpiServer.Helpers
 
         public static ILanguageMapping GetCmsLanguageByCynevexCulture(System.Globalization.CultureInfo culture)
         {
-            List<ILanguageMapping> languageMappings = new EpiConnectorSettingsRepository().GetConnectorSettings().LanguageMappings;
+            List<ILanguageMapping> languageMappings = ConnectorSettingsRepositoryFactory.Create().GetConnectorSettings().LanguageMappings;
             if (languageMappings == null)
             {
                 return null;

@@ -7,6 +7,7 @@ namespace AldaLio.Connectors.EpiServer.Jobs
     using EPiServer.PlugIn;
 
     using AldaLio.Connectors.Core.Api;
+    using AldaLio.Connectors.EpiServer.Business.FrontEndTranslation;
 
     [ScheduledPlugIn(DisplayName = "AldaLio: Import cultures from Cynevex", DefaultEnabled = true, IntervalLength = 1, IntervalType = ScheduledIntervalType.Days)]
     public class ImportCulturesJob : ConnectorScheduledJob
@@ -23,19 +24,25 @@ namespace AldaLio.Connectors.EpiServer.Jobs
             if (languages != null && languages.Any())
             {
                 string[] ids = languages.Select(x => x.Name).ToArray();
-                var settings = (Settings.EpiserverConnectorSettings)new Repository.EpiConnectorSettingsRepository().GetConnectorSettings();
+                var repository = ConnectorSettingsRepositoryFactory.Create();
+                var settings = (Settings.EpiserverConnectorSettings)repository.GetConnectorSettings();
+                int u = 0;
+                int d = 0;
                 foreach (Core.Settings.ILanguageMapping mapping in settings.LanguageMappings.ToList())
                 {
+                    u++;
                     if (mapping.CynevexLanguage != null)
                     {
                         if (!ids.Contains(mapping.CynevexLanguage.Name))
                         {
                             settings.LanguageMappings.Remove(mapping);
+                            d++;
                         }
                     }
                 }
 
-                new Repository.EpiConnectorSettingsRepository().SaveSettings(settings);
+                repository.SaveSettings(settings);
+                Message = string.Format(TranslationDictionary.Lookup(TranslationDictionaryDomain.ScheduledJobs, "importCultures/jobCompleted"), languages.Count, u, d);
             }
         }
     } 

@@ -5,6 +5,7 @@ namespace AldaLio.Connectors.EpiServer.Jobs
     using EPiServer.PlugIn;
 
     using AldaLio.Connectors.Core.Api;
+    using AldaLio.Connectors.EpiServer.Business.FrontEndTranslation;
 
     [ScheduledPlugIn(DisplayName = "AldaLio: Import work areas from Cynevex", DefaultEnabled = true, IntervalLength = 1, IntervalType = EPiServer.DataAbstraction.ScheduledIntervalType.Days)]
     public class ImportWorkAreasJob : ConnectorScheduledJob
@@ -15,7 +16,7 @@ namespace AldaLio.Connectors.EpiServer.Jobs
 
             if (data != null && data.Any())
             {
-                var repository = new Repository.EpiConnectorSettingsRepository();
+                var repository = ConnectorSettingsRepositoryFactory.Create();
                 var settings = (Settings.EpiserverConnectorSettings)repository.GetConnectorSettings();
                 var ids = data.Select(x => x.Id).ToArray();
 
@@ -24,6 +25,7 @@ namespace AldaLio.Connectors.EpiServer.Jobs
                 ScheduledJobManager.RemoveMappingsNotInCynevex(settings.WorkAreaMappings, ids, ref u, ref d);
 
                 repository.SaveSettings(settings);
+                Message = string.Format(TranslationDictionary.Lookup(TranslationDictionaryDomain.ScheduledJobs, "importWorkAreas/jobCompleted"), data.Count, u, d);
             }
         }
     }

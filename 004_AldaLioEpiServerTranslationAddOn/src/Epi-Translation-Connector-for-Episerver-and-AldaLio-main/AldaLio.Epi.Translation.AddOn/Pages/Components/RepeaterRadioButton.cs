@@ -4,7 +4,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-namespace AldaLio.EpiServer.Translation.AddOn.Pages.Components
+namespace AldaLio.Connectors.EpiServer.Pages.Components
 {
     public class RepeaterRadioButton : RadioButton, IPostBackDataHandler
     {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Web.UI.WebControls;
 
-namespace AldaLio.EpiServer.Translation.AddOn.Pages.UserControls
+namespace AldaLio.Connectors.EpiServer.Pages.UserControls
 {
     public class CheckBoxList : System.Web.UI.UserControl
     {
