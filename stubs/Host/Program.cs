@@ -40,6 +40,8 @@ namespace AldaLio.Host
                 users[parts[0].Trim()] = new[] { parts[1], parts.Length > 2 ? parts[2] : "" };
             }
 
+            // As IIS's .NET reads them, "/path" URIs are relative in the site (Mono's own reading makes them file paths).
+            Environment.SetEnvironmentVariable("MONO_URI_DOTNETRELATIVEORABSOLUTE", "true");
             host = (SiteHost)ApplicationHost.CreateApplicationHost(typeof(SiteHost), "/", site);
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");

@@ -55,8 +55,10 @@ namespace EPiServer.Core
             return new ContentReference(id, workId, parts.Length > 2 ? parts[2] : null);
         }
 
+        // The empty reference (the root's parent) is written as "": the basket tree ends where a parent id is empty.
         public override string ToString()
         {
+            if (ID == 0 && WorkID == 0 && ProviderName == null) return string.Empty;
             var text = ID.ToString();
             if (WorkID != 0) text += "_" + WorkID;
             if (ProviderName != null) text += (WorkID != 0 ? "_" : "__") + ProviderName;
