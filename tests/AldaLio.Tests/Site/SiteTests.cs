@@ -27,7 +27,9 @@ namespace AldaLio.Tests.Site
             var site = Path.Combine(Path.GetTempPath(), "aldalio-site-" + Guid.NewGuid().ToString("N"));
             using (var platform = new PlatformProcess("site-test-key", 0))
             {
-                Run("bash", $"\"{Path.Combine(root.FullName, "stubs", "Site", "assemble.sh")}\" \"{site}\" {platform.Uri.Port} {bin.Parent.Name}").WaitForExit();
+                var assemble = Run("bash", $"\"{Path.Combine(root.FullName, "stubs", "Site", "assemble.sh")}\" \"{site}\" {platform.Uri.Port} {bin.Parent.Name}");
+                assemble.WaitForExit();
+                Assert.Equal(0, assemble.ExitCode);
                 var listener = new TcpListener(IPAddress.Loopback, 0);
                 listener.Start();
                 int port = ((IPEndPoint)listener.LocalEndpoint).Port;
