@@ -5,6 +5,9 @@ using System;
 using System.IO;
 using System.Web;
 using EPiServer.StandIn;
+using log4net.Appender;
+using log4net.Config;
+using log4net.Layout;
 
 namespace AldaLio.Site
 {
@@ -18,12 +21,21 @@ namespace AldaLio.Site
             var root = HttpRuntime.AppDomainAppPath;
             Directory.CreateDirectory(Path.Combine(root, "App_Data"));
             Cms.LogWriter = Console.Out;
+            StartLogFile(root);
             Cms.DataFile = Path.Combine(root, "App_Data", "DynamicDataStore.json");
             Cms.LanguageFolder = Path.Combine(root, ModuleFolder, "lang");
             foreach (var language in SiteContent.Languages) Cms.AddLanguage(language);
             Cms.Initialize();
             SiteContent.Seed();
             Cms.StartScheduler();
+        }
+
+        // As a site's EPiServerLog.config: the CMS's log (through log4net) also goes to App_Data/EPiServer.log.
+        public static void StartLogFile(string root)
+        {
+            var file = new FileAppender { File = Path.Combine(root, "App_Data", "EPiServer.log"), Layout = new PatternLayout("%date %level %logger: %message%newline%exception"), LockingModel = new FileAppender.MinimalLock() };
+            file.ActivateOptions();
+            BasicConfigurator.Configure(file);
         }
 
         protected void Application_BeginRequest(object sender, EventArgs e)

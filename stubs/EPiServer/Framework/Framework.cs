@@ -206,7 +206,13 @@ namespace EPiServer.Logging
             this.name = name;
         }
 
-        internal void Write(string level, object message, Exception e) => Cms.WriteLog($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {level} {name}: {message}{(e == null ? "" : Environment.NewLine + e)}");
+        // As EPiServer's logging, also through log4net once the site has configured it (e.g. a file appender).
+        internal void Write(string level, object message, Exception e)
+        {
+            Cms.WriteLog($"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {level} {name}: {message}{(e == null ? "" : Environment.NewLine + e)}");
+            var repository = log4net.LogManager.GetRepository();
+            if (repository.Configured) log4net.LogManager.GetLogger(name).Logger.Log(typeof(Logger), repository.LevelMap[level], message, e);
+        }
 
         public void Error(object m, Exception e) => Write("ERROR", m, e);
         public void Warn(object m) => Write("WARN", m, null);

@@ -65,7 +65,7 @@ namespace AldaLio.Connectors.EpiServer.Handlers
                 ExcludedBlockTypeIds = settings.FieldSettings.ExcludedBlockTypeIds,
                 ExcludedFieldIds = settings.FieldSettings.ExcludedPageTypePropertyIds,
                 ExcludedMetadataPropertyIds = settings.FieldSettings.ExcludedMetadataProperties
-                    .Select(id => id.ToString())
+                    .Select(id => $"{id.PageTypeId}:{id.Name}")
                     .ToList()
             };
         }
