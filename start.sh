@@ -4,7 +4,7 @@
 set -euo pipefail
 SITE_PORT=8090
 PLATFORM_PORT=8091
-PLATFORM_KEY=dev-key
+PLATFORM_KEY=FULL-00000000-0000-0000-0000-000000000001
 cd "$(dirname "$0")"
 for project in 002_AldaLioConnectorsEpiServer/AldaLio.Connectors.EpiServer.csproj stubs/Site/Site.csproj stubs/Host/Host.csproj \
                stubs/TranslationPlatform/TranslationPlatform.csproj; do
