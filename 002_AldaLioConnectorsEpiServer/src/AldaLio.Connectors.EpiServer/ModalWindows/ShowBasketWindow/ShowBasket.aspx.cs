@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web;
-using System.Web.Security.AntiXss;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using EPiServer.DataAbstraction;
@@ -77,10 +76,9 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
         protected string ConfirmationText { get; private set; } = string.Empty;
 
 
-        private readonly EpiContentRepository epiContentRepository = new EpiContentRepository(
-            EPiServer.ServiceLocation.ServiceLocator.Current.GetInstance<EPiServer.IContentLoader>(),
-            EPiServer.ServiceLocation.ServiceLocator.Current.GetInstance<EPiServer.Core.IContentVersionRepository>()
-        );
+        private readonly ICurrentUserBasketRepository basketRepository = CurrentUserBasketRepositoryFactory.Create();
+        private readonly ICurrentUserCheckoutMetadataRepository checkoutMetadataRepository =
+            new CurrentUserCheckoutMetadataRepository(CheckoutMetadataRepositoryFactory.Create(), new EpiUserManager());
 
         /// <summary>
         /// The Page Load event handler.
@@ -90,7 +88,7 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
         protected void Page_Load(object sender, EventArgs e)
         {
             TranslationDictionary = new EpiTranslationDictionary();
-            Settings = new EpiConnectorSettingsRepository().GetConnectorSettings();
+            Settings = ConnectorSettingsRepositoryFactory.Create().GetConnectorSettings();
             LoggedInUser = new EpiUserManager().GetCurrentUser();
 
             // Perform data binding for ASP.NET controls
@@ -117,8 +115,7 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
         {
             if (!Page.IsValid) return;
 
-            var basket = Core.Basket.Basket.GetCurrentBasket(new EpiUserManager(),
-                new EpiBasketRepository(this.epiContentRepository));
+            var basket = basketRepository.GetBasket();
             if (basket.Items.All(item => item.CmsValid))
             {
                 var nextStep = int.Parse(btnNext.Attributes["currentStep"]);
@@ -138,8 +135,7 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
         /// <param name="e">The <see cref="EventArgs" /> instance containing the event data.</param>
         protected void BtnBackClick(object sender, EventArgs e)
         {
-            var basket = Core.Basket.Basket.GetCurrentBasket(new EpiUserManager(),
-                new EpiBasketRepository(this.epiContentRepository));
+            var basket = basketRepository.GetBasket();
             
             var currentStep = int.Parse(btnNext.Attributes["currentStep"]);
             SetStep(currentStep - 1, basket);
@@ -147,25 +143,24 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
 
         private void Persist(int currentstep)
         {
-            var projectMetadataRepositoryFactory = new EpiProjectMetadataRepositoryFactory();
-            var projectMetadata = Core.Project.ProjectMetadata.GetOrCreate(new EpiUserManager(), projectMetadataRepositoryFactory);
+            var projectMetadata = checkoutMetadataRepository.Get();
             switch (currentstep)
             {
                 case 2:
                     var selectedMappings = GetSelectedCultureMappings();
                     if (selectedMappings.Any())
                     {
-                        projectMetadata.TargetLanguages = new List<CultureInfo>();
+                        projectMetadata.TargetLanguages = new List<ILanguageMapping>();
                         foreach (var mapping in selectedMappings)
                         {
-                            projectMetadata.TargetLanguages.Add(mapping.CmsLanguage);
+                            projectMetadata.TargetLanguages.Add(mapping);
                         }
-                        projectMetadata.Save(projectMetadataRepositoryFactory);
+                        checkoutMetadataRepository.Save(projectMetadata);
                     }
                     break;
                 case 3:
                     UpdateProject(projectMetadata);
-                    projectMetadata.Save(projectMetadataRepositoryFactory);
+                    checkoutMetadataRepository.Save(projectMetadata);
                     break;
             }
         }
@@ -222,8 +217,7 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
             step3.Visible = false;
             step4.Visible = false;
             step5.Visible = false;
-            var projectMetadataRepositoryFactory = new EpiProjectMetadataRepositoryFactory();
-            var projectMetadata = Core.Project.ProjectMetadata.GetOrCreate(new EpiUserManager(), projectMetadataRepositoryFactory);
+            var projectMetadata = checkoutMetadataRepository.Get();
             switch (step)
             {
                 case 1:
@@ -271,7 +265,7 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
             tabstep2.Attributes.Add("class", "active");
             btnNext.Attributes.Remove("disabled");
 
-            var sourceLanguage = basket.Language;
+            var sourceLanguage = basket.Language.Name;
             var cmsSourceCulture = LanguageHelper.Load(sourceLanguage);
 
             //The source culture should always exist in the CMS
@@ -282,15 +276,15 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
 
             var mapping = Settings.LanguageMappings;
             var sourceLanguageMapping =
-                mapping.FirstOrDefault(x => x.CmsLanguage.Name == basket.Language);
+                mapping.FirstOrDefault(x => x.CmsLanguage.Name == sourceLanguage);
             cblTargetLanguages.Items.Clear();
 
             List<CultureInfo> assignedCultures = new List<CultureInfo>();
-            var projectMetadata = Core.Project.ProjectMetadata.GetOrCreate(new EpiUserManager(), new EpiProjectMetadataRepositoryFactory());
+            var projectMetadata = checkoutMetadataRepository.Get();
 
             if(projectMetadata.TargetLanguages != null && projectMetadata.TargetLanguages.Any())
             {
-                assignedCultures = projectMetadata.TargetLanguages;
+                assignedCultures = projectMetadata.TargetLanguages.Select(mapping => mapping.CmsLanguage).ToList();
             }
 
             AddTargetLanguages(mapping, sourceLanguageMapping, assignedCultures);
@@ -326,7 +320,7 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
         /// Third step builds project details fields.
         /// </summary>
         /// <param name="metadata"></param>
-        private void ActivateThirdStep(IProjectMetadata metadata)
+        private void ActivateThirdStep(ICheckoutMetadata metadata)
         {
             step3.Visible = true;
 
@@ -339,33 +333,25 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
         }
 
         /// <summary>
-        /// Sets the <see cref="IProjectMetadata"/> end result.
+        /// Sets the <see cref="ICheckoutMetadata"/> end result.
         /// </summary>
-        /// <param name="metadata"><see cref="IProjectMetadata"/></param>
-        public void SetProjectDetails(IProjectMetadata metadata)
+        /// <param name="metadata"><see cref="ICheckoutMetadata"/></param>
+        public void SetProjectDetails(ICheckoutMetadata metadata)
         {
             if (metadata == null) return;
 
-            InitProductDdl(metadata, Settings.ProductMappings);
+            InitProductDdl(metadata, Settings.ServiceMappings);
             InitTerminologyDdl(metadata, Settings.TerminologyMappings);
             InitWorkareaDdl(metadata, Settings.WorkAreaMappings);
             InitAccountDdl(metadata, Settings.InvoicingAccountMappings);
 
-            if (!string.IsNullOrEmpty(metadata.PurchaseOrderNumber))
-            {
-                tbPoReference.Text = metadata.PurchaseOrderNumber;
-            }
             if (!string.IsNullOrEmpty(metadata.Title))
             {
                 tbProjectName.Text = metadata.Title;
             }
             else
             {
-                var settings = new EpiConnectorSettingsRepository().GetConnectorSettings();
-                var projectNamePrefix = settings.GlobalSettings.ProjectNamePrefix;
-                if (projectNamePrefix.EndsWith("_"))
-                    projectNamePrefix = projectNamePrefix.Substring(0, projectNamePrefix.Length - 1);
-                var projectName = string.Format("{0} {1}", projectNamePrefix, DateTimeOffset.Now);
+                var projectName = DateTimeOffset.Now.ToString();
                 tbProjectName.Text = projectName.Trim();
             }
 
@@ -381,24 +367,24 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
             }
         }
 
-        private void InitAccountDdl(IProjectMetadata metadata, List<CynevexItemMapping> invoicingAccounts)
+        private void InitAccountDdl(ICheckoutMetadata metadata, List<CynevexItemMapping> invoicingAccounts)
         {
             this.InitDdl<CynevexItemMapping>(invoicingAccounts, this.ddlAccount, metadata.AccountId);
         }
 
-        private void InitWorkareaDdl(IProjectMetadata metadata, List<CynevexItemMapping> workareaMappings)
+        private void InitWorkareaDdl(ICheckoutMetadata metadata, List<CynevexItemMapping> workareaMappings)
         {
             this.InitDdl<CynevexItemMapping>(workareaMappings, this.ddlWorkarea, metadata.WorkAreaId);
         }
 
-        private void InitTerminologyDdl(IProjectMetadata metadata, List<CynevexItemMapping> terminologyMappings)
+        private void InitTerminologyDdl(ICheckoutMetadata metadata, List<CynevexItemMapping> terminologyMappings)
         {
             this.InitDdl<CynevexItemMapping>(terminologyMappings, this.ddlTerminology, metadata.TerminologyId);
         }
 
-        private void InitProductDdl(IProjectMetadata metadata, List<CynevexItemMapping> products)
+        private void InitProductDdl(ICheckoutMetadata metadata, List<CynevexItemMapping> products)
         {
-            this.InitDdl<CynevexItemMapping>(products, this.ddlProduct, metadata.ProductId);
+            this.InitDdl<CynevexItemMapping>(products, this.ddlProduct, metadata.ServiceId);
         }
 
         private void InitDdl<T>(
@@ -435,7 +421,7 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
         /// Updates the project.
         /// </summary>
         /// <param name="metadata">The metadata.</param>
-        public void UpdateProject(IProjectMetadata metadata)
+        public void UpdateProject(ICheckoutMetadata metadata)
         {
             var productRid = this.ddlProduct.SelectedValue;
             var poRef = this.tbPoReference.Text;
@@ -446,8 +432,7 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
             var terminologyId = this.ddlTerminology.SelectedValue;
             var workareaId = this.ddlWorkarea.SelectedValue;
 
-            metadata.ProductId = productRid.IsInt() ? int.Parse(productRid) : 0;
-            metadata.PurchaseOrderNumber = HttpUtility.HtmlEncode(poRef);
+            metadata.ServiceId = productRid.IsInt() ? int.Parse(productRid) : 0;
             metadata.Title = HttpUtility.HtmlEncode(projectName);
             metadata.Deadline = DateTimeOffset.Parse(deliveryDate, EPiServerProfile.Current.Culture);
             metadata.Briefing = HttpUtility.HtmlEncode(briefing);
@@ -456,7 +441,7 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
             metadata.AccountId = accountRid.IsInt() ? int.Parse(accountRid) : 0;
         }
 
-        private void ActivateFourthStep(IBasket basket, IProjectMetadata metadata)
+        private void ActivateFourthStep(IBasket basket, ICheckoutMetadata metadata)
         {
             step4.Visible = true;
 
@@ -472,10 +457,10 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
             var languageVariant = basket.Items.Count(item => item is ValidBasketItem).ToString();
 
             lblValidatedDocuments.Text = languageVariant;
-            lblWordCount.Text = basket.Items.Where(item => item is ValidBasketItem)
-                .Sum(item => item.CalculateWordCount()).ToString();
+            lblWordCount.Text = basket.Items.OfType<IValidBasketItem>()
+                .Sum(item => item.WordCount).ToString();
 
-            lblSource.Text = LanguageHelper.GetLanguageDisplayName(basket.Language);
+            lblSource.Text = LanguageHelper.GetLanguageDisplayName(basket.Language.Name);
 
             lblTarget.Text = CreateTargetsText(metadata);
 
@@ -483,26 +468,20 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
 
             var itemPaths = new StringBuilder();
             
-            var repository = new EpiItemManager(this.epiContentRepository);
+            var repository = DocumentPathResolverFactory.Create();
             foreach (var item in basket.Items.Where(item => item is ValidBasketItem))
             {
-                itemPaths.AppendLine(AntiXssEncoder.HtmlEncode(repository.GetItemPath(item), true));
+                itemPaths.AppendLine(HttpUtility.HtmlEncode(repository.ResolvePath(item.Id, item.Language.CmsLanguage, item.Version)));
                 itemPaths.AppendLine("<br/>");
             }
 
             lblItemPaths.Text = itemPaths.ToString();
         }
 
-        private static string CreateTargetsText(IProjectMetadata metadata)
+        private static string CreateTargetsText(ICheckoutMetadata metadata)
         {
             var result = new StringBuilder();
-            var settings = new EpiConnectorSettingsRepository().GetConnectorSettings();
-            var cultures = settings.LanguageMappings.ToList();
-            var targetLanguages = metadata.TargetLanguages
-                .Select(
-                    targetLanguage => cultures.FirstOrDefault(
-                        cultureMapping => cultureMapping.CmsLanguage.Equals(targetLanguage)))
-                .Where(mapping => mapping != null).ToList();
+            var targetLanguages = metadata.TargetLanguages;
 
             var group = targetLanguages.GroupBy(x => x.CynevexLanguage).ToArray();
             
@@ -526,7 +505,7 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
             return result.ToString();
         }
 
-        private void ActivateFifthStep(IBasket basket, IProjectMetadata metadata)
+        private void ActivateFifthStep(IBasket basket, ICheckoutMetadata metadata)
         {
             this.step5.Visible = true;
 
@@ -541,27 +520,32 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
             this.btnCancel.Visible = true;
             this.btnNext.Visible = false;
 
-            var settings = new EpiConnectorSettingsRepository().GetConnectorSettings();
+            var settings = ConnectorSettingsRepositoryFactory.Create().GetConnectorSettings();
 
             if (settings == null)
             {
                 throw new ConnectorNotConfigured();
             }
 
-            IApiManager apiManager = new ApiManager(settings.ConnectionSettings, new EpiserverEnvironment());
-            var projectsCount = System.Threading.Tasks.Task.Run(() => basket.CalculateProjectsCount(apiManager)).Result;
+            IApiManager apiManager = new ApiManager(TranslationClientLibraryFactory.Create(ConnectorSettingsRepositoryFactory.Create(), new EpiserverEnvironment()));
+            basket = basketRepository.UpdateUserBasket(b => b.RemoveItems(b.Items.Where(i => !i.IsSelected).Select(i => i.Id).ToList()));
+            var projectsCount = basket.Items.OfType<IValidBasketItem>().ToList().SplitIntoChunksOf(System.Threading.Tasks.Task.Run(() => apiManager.MaxDocumentsPerProject).Result).Count;
             this.ConfirmationText = projectsCount > 1
                 ? TranslationDictionary.Lookup(TranslationDictionaryDomain.ShowBasket, "multipleProjectsCreationHasBeenStarted")
                 : TranslationDictionary.Lookup(TranslationDictionaryDomain.ShowBasket, "projectsCreationHasBeenStarted");
 
             var createCommand = new ProjectCreateCommand(
                 apiManager,
-                new EpiProjectRepository(epiContentRepository),
-                new EpiProjectMetadataRepositoryFactory(), 
-                new EpiConnectorSettingsRepository());
+                ProjectRepositoryFactory.Create(),
+                ProjectFieldsRepositoryFactory.Create(),
+                CheckoutMetadataRepositoryFactory.Create(),
+                new TemporaryProjectFactory(),
+                AssignmentFactoryFactory.Create(),
+                basketRepository,
+                new NoOrderingStrategy());
 
             Task.Run(async () => { 
-                await createCommand.ExecuteAsync(basket, metadata, new EpiConnectorSettingsRepository().GetConnectorSettings().ConnectionSettings.IsDemoMode);
+                await createCommand.ExecuteAsync(basket, metadata, false);
             });
         }
     }

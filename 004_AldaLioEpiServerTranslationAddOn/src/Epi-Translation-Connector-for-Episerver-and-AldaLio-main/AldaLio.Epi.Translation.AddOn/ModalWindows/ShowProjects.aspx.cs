@@ -4,10 +4,10 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using AldaLio.EpiServer.Translation.AddOn.Business.FrontEndTranslation;
-using AldaLio.EpiServer.Translation.AddOn.ModalWindows.Components;
+using AldaLio.Connectors.EpiServer.Business.FrontEndTranslation;
+using AldaLio.Connectors.EpiServer.ModalWindows.Components;
 
-namespace AldaLio.EpiServer.Translation.AddOn.ModalWindows.ShowProjects
+namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowProjects
 {
     public class ProjectOverviewControl : UserControl
     {

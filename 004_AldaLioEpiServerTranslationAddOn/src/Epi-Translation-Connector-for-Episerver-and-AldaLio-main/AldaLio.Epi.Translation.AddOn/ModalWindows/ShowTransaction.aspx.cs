@@ -5,15 +5,16 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using AldaLio.Connectors.Core;
-using AldaLio.Connectors.Core.Basket;
+using AldaLio.Connectors.Core.Services.Basket;
 using AldaLio.Connectors.Core.Commands;
 using AldaLio.Connectors.Core.Exceptions;
-using AldaLio.EpiServer.Translation.AddOn.Business.FrontEndTranslation;
-using AldaLio.EpiServer.Translation.AddOn.ModalWindows.Components;
-using AldaLio.EpiServer.Translation.AddOn.Repository;
+using AldaLio.Connectors.EpiServer.Business.FrontEndTranslation;
+using AldaLio.Connectors.EpiServer.ModalWindows.Components;
+using AldaLio.Connectors.EpiServer.Repository;
+using AldaLio.Connectors.EpiServer.Services;
 using EPiServer.ServiceLocation;
 
-namespace AldaLio.EpiServer.Translation.AddOn.ModalWindows
+namespace AldaLio.Connectors.EpiServer.ModalWindows
 {
     public class ShowTransaction : Page
     {
@@ -24,7 +25,6 @@ namespace AldaLio.EpiServer.Translation.AddOn.ModalWindows
         protected HtmlGenericControl step2;
         protected Button btnOkHidden;
 
-        protected int BasketLimit { get; private set; }
         protected int AlreadyAdded { get; private set; }
         protected ITranslationDictionary TranslationDictionary { get; private set; }
 
@@ -34,15 +34,7 @@ namespace AldaLio.EpiServer.Translation.AddOn.ModalWindows
             {
                 btnOkHidden.DataBind();
                 TranslationDictionary = new EpiTranslationDictionary();
-                try
-                {
-                    BasketLimit = new EpiTranslationSettingsManager().GetMiscellaneousSettings().MaximumBasketItems;
-                }
-                catch (Exception)
-                {
-                    BasketLimit = -1;
-                }
-                var basket = Basket.GetCurrentBasket(new EpiUserManager(), new EpiBasketRepository());
+                var basket = CurrentUserBasketRepositoryFactory.Create().GetBasket();
                 AlreadyAdded = basket.Items.Count;
             }
         }
@@ -56,18 +48,8 @@ namespace AldaLio.EpiServer.Translation.AddOn.ModalWindows
 
         protected void OnAddCloseWindow(object sender, EventArgs e)
         {
-            var contentRepository = new EpiContentRepository(ServiceLocator.Current.GetInstance<EPiServer.IContentLoader>(), ServiceLocator.Current.GetInstance<EPiServer.Core.IContentVersionRepository>());
-            var tempBasket = TemporaryBasketManager.GetTemporaryBasket(new EpiUserManager());
-            var basket = Basket.GetCurrentBasket(new EpiUserManager(), new EpiBasketRepository());
-            var apiManager = ApiManager.CreateApiManager(new EpiTranslationSettingsManager(), new EpiserverEnvironment());
-
-            if (apiManager == null)
-            {
-                throw new ConnectorNotConfiguredException();
-            }
-
-            var basketCommitCommand = new BasketCommitCommand(apiManager, new EpiItemManager(contentRepository));
-            Task.Run(async () => { await basketCommitCommand.ExecuteAsync(tempBasket, basket); });
+            new EpiserverPureDiWebServiceFactory().CreateTemporaryBasketService()
+                .CommitTemporaryBasket(new CommitTemporaryBasketRequest { ExcludedItemIds = new string[0] });
         }
     }
 }

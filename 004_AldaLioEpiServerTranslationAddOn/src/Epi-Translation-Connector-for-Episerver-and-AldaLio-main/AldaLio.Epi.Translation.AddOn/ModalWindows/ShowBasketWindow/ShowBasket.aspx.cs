@@ -1,12 +1,9 @@
 using System;
 using System.Linq;
 using System.Web.UI.WebControls;
-using AldaLio.Translation.Client.Models.ApiModels;
-using AldaLio.Translation.Client.Models.Interfaces;
-using Newtonsoft.Json;
 using System.Globalization;
 
-namespace AldaLio.EpiServer.Translation.AddOn.ModalWindows.ShowBasketWindow
+namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
 {
     public static class DateTimeFormatInfoExtensions
     {

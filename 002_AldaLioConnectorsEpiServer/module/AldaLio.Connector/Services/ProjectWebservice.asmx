@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="AldaLio.Connectors.EpiServer.Services.ProjectWebservice, AldaLio.Connectors.EpiServer" %>
