@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using EPiServer;
 using EPiServer.Core;
+using EPiServer.DataAbstraction;
 using EPiServer.ServiceLocation;
 using AldaLio.Connectors.Core;
 using AldaLio.Connectors.Core.Api;
@@ -9,6 +10,7 @@ using AldaLio.Connectors.Core.Project;
 using AldaLio.Connectors.Core.Repository;
 using AldaLio.Connectors.Core.Settings;
 using AldaLio.Connectors.EpiServer.Repository;
+using AldaLio.Connectors.EpiServer.Services;
 using AldaLio.Connectors.Core.Services.Projects;
 using AldaLio.Connectors.Web.Api.Initialization;
 
@@ -28,12 +30,12 @@ namespace AldaLio.Connectors.EpiServer.Initialization.Api
         
         protected override IDocumentPathResolver CreateDocumentPathResolver()
         {
-            return new EpiserverDocumentPathResolver();
+            return DocumentPathResolverFactory.Create();
         }
 
         protected override ILanguageDisplayNameResolver CreateLanguageDisplayNameResolver()
         {
-            return new EpiserverLanguageDisplayNameResolver();
+            return new EpiserverLanguageDisplayNameResolver(ServiceLocator.Current.GetInstance<ILanguageBranchRepository>());
         }
         
         protected override IDocumentImporter CreateDocumentImporter()
