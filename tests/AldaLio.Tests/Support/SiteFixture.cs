@@ -39,14 +39,23 @@ namespace AldaLio.Tests.Support
         protected SiteFixture(double finishAfter)
         {
             Platform = new PlatformProcess(Key, finishAfter);
-            // The site's folder: its Web.config, and its bin (the tests' own folder).
-            var root = Path.Combine(Path.GetTempPath(), "aldalio-site-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(root);
-            File.WriteAllText(Path.Combine(root, "Web.config"), $"<configuration><appSettings><add key='AldaLio.Config.Endpoint' value='{Platform.Uri}' /></appSettings></configuration>");
-            Process.Start("ln", $"-s \"{Path.GetDirectoryName(typeof(SiteFixture).Assembly.Location)}\" \"{Path.Combine(root, "bin")}\"").WaitForExit();
-            site = (InSite)ApplicationHost.CreateApplicationHost(typeof(InSite), "/", root);
-            site.Start(Path.GetDirectoryName(typeof(SiteFixture).Assembly.Location));
-            Call(_ => new Connectors.EpiServer.Services.Settings().SaveSettings(SettingsRequest));
+            try
+            {
+                // The site's folder: its Web.config, and its bin (the tests' own folder).
+                var root = Path.Combine(Path.GetTempPath(), "aldalio-site-" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(root);
+                File.WriteAllText(Path.Combine(root, "Web.config"), $"<configuration><appSettings><add key='AldaLio.Config.Endpoint' value='{Platform.Uri}' /></appSettings></configuration>");
+                Process.Start("ln", $"-s \"{Path.GetDirectoryName(typeof(SiteFixture).Assembly.Location)}\" \"{Path.Combine(root, "bin")}\"").WaitForExit();
+                site = (InSite)ApplicationHost.CreateApplicationHost(typeof(InSite), "/", root);
+                site.Start(Path.GetDirectoryName(typeof(SiteFixture).Assembly.Location));
+                Call(_ => new Connectors.EpiServer.Services.Settings().SaveSettings(SettingsRequest));
+            }
+            catch
+            {
+                // xunit doesn't dispose a fixture whose constructor failed: the platform process would stay behind.
+                Platform.Dispose();
+                throw;
+            }
         }
 
         // Runs the call in the site as an administrator (role WebAdmins) and returns the response: "<status> <body>".
