@@ -53,7 +53,10 @@ namespace AldaLio.Site
     // An element of ArticlePage.Facts.
     public class Fact
     {
+        [CultureSpecific]
         public string Title { get; set; }
+
+        [CultureSpecific]
         public XhtmlString Text { get; set; }
     }
 }

@@ -35,6 +35,13 @@ namespace EPiServer.Core
         internal CultureInfo language;
         internal bool published;
 
+        // As in EPiServer, a content's local block properties are never null: each starts as a new, empty block.
+        protected ContentData()
+        {
+            foreach (var p in PropertyModel.ClrProperties(GetType()))
+                if (typeof(BlockData).IsAssignableFrom(p.PropertyType) && !p.PropertyType.IsAbstract) p.SetValue(this, Activator.CreateInstance(p.PropertyType));
+        }
+
         public PropertyDataCollection Property => property ?? (property = PropertyModel.Build(this));
 
         public bool IsReadOnly => readOnly;
@@ -63,17 +70,28 @@ namespace EPiServer.Core
                 var inner = value as ContentData;
                 if (inner != null) value = inner.Copy(asReadOnly);
                 else if (value is IReadOnly) value = ((IReadOnly)value).CreateWritableClone();
-                else if (value is Array) value = ((Array)value).Clone();
+                else if (value is Array)
+                {
+                    var array = (Array)((Array)value).Clone();
+                    for (int i = 0; i < array.Length; i++) array.SetValue(CopyElement(array.GetValue(i)), i);
+                    value = array;
+                }
                 else if (value is System.Collections.IList && value.GetType().GetConstructor(Type.EmptyTypes) != null)
                 {
                     var list = (System.Collections.IList)Activator.CreateInstance(value.GetType());
-                    foreach (var item in (System.Collections.IList)value) list.Add(item);
+                    foreach (var item in (System.Collections.IList)value) list.Add(CopyElement(item));
                     value = list;
                 }
                 p.SetValue(copy, value);
             }
             return copy;
         }
+
+        // EPiServer keeps a property list serialized: each copy gets element objects of its own.
+        private static object CopyElement(object item)
+            => item == null || item is string || item.GetType().IsValueType ? item : CloneElement.Invoke(item, null);
+
+        private static readonly System.Reflection.MethodInfo CloneElement = typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 
         private static ContentReference Clone(ContentReference r)
             => r == null ? null : new ContentReference(r.ID, r.WorkID, r.ProviderName);

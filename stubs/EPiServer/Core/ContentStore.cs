@@ -31,6 +31,7 @@ namespace EPiServer
         T CreateLanguageBranch<T>(ContentReference link, CultureInfo language) where T : IContentData;
         T CreateLanguageBranch<T>(ContentReference link, ILanguageSelector selector) where T : IContentData;
         ContentReference Save(IContent content, SaveAction action, AccessLevel access);
+        void Delete(ContentReference contentLink, bool forceDelete, AccessLevel access);
     }
 
     internal class SysRoot : PageData { }
@@ -203,6 +204,13 @@ namespace EPiServer
                 version.Data = data.Copy(true);
                 return new ContentReference(item.Id, version.WorkId);
             }
+        }
+
+        // Deletes the content with its descendants (an editor emptying them from the waste basket).
+        public void Delete(ContentReference contentLink, bool forceDelete, AccessLevel access)
+        {
+            lock (sync)
+                foreach (var link in GetDescendents(contentLink).Concat(new[] { contentLink }).ToList()) items.Remove(link.ID);
         }
 
         public IEnumerable<ContentVersion> List(ContentReference r, string language)
