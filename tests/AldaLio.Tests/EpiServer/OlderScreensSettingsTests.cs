@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
 using AldaLio.Tests.Support;
 using Newtonsoft.Json;
@@ -34,7 +30,7 @@ namespace AldaLio.Tests.EpiServer
         public void AdminSavesTheKeyMappingsAndExclusions()
         {
             site.SaveSettings(NoMappings);
-            Assert.Equal(HttpStatusCode.Unauthorized, site.Call("editor", HttpMethod.Get, Site.AdminPath, null).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, site.Send("editor", HttpMethod.Get, Site.AdminPath).StatusCode);
             var page = site.Admin("admin");
             var facts = Regex.Match(page, "ArticlePage: Facts</span></td>\\s*<td><input [^>]*name=\"([^\"]+)\"").Groups[1].Value;
             var marketing = Regex.Match(page, "Marketing</span></td>\\s*<td><input [^>]*name=\"([^\"]+)\"[^>]*/></td>\\s*<td><span><input [^>]*name=\"([^\"]+)\" value=\"([^\"]+)\"");
@@ -74,7 +70,7 @@ namespace AldaLio.Tests.EpiServer
                 "{'CmsLanguage':{'Language':'sv'},'LwLanguage':'fy-NL'}],'TerminologyMappings':[" + Items(2) + "],'WorkAreaMappings':[" + Items(1) + "]," +
                 "'ServiceMappings':[" + Items(1) + "],'InvoicingAccountMappings':[" + Items(2) + "]");
 
-            var response = site.Call("admin", HttpMethod.Get, "standin/jobs/run?name=" + Uri.EscapeDataString(job), null);
+            var response = site.Send("admin", HttpMethod.Get, "standin/jobs/run?name=" + Uri.EscapeDataString(job));
 
             Assert.EndsWith(message, response.Content.ReadAsStringAsync().Result);
             var saved = site.Settings()["connectorSettings"][mappings];
@@ -83,47 +79,30 @@ namespace AldaLio.Tests.EpiServer
 
         private static string Items(int id) => $"{{'CynevexId':{id},'Name':'Kept','IsEnabled':true}},{{'CynevexId':9,'Name':'Gone','IsEnabled':true}}";
 
-        public class Site : IDisposable
+        public class Site : HostedSite
         {
             public const string AdminPath = "EPiServer/AldaLio.Connector/Pages/Admin.aspx";
 
-            private readonly PlatformProcess platform = new PlatformProcess(Key, 0);
-            private readonly string folder = Path.Combine(Path.GetTempPath(), "aldalio-older-settings-" + Guid.NewGuid().ToString("N"));
-            private readonly Process host;
-            private readonly HttpClient client;
-
-            public Site()
+            public Site() : base(Key)
             {
-                var bin = new DirectoryInfo(Path.GetDirectoryName(typeof(Site).Assembly.Location));
-                var root = bin;
-                while (!File.Exists(Path.Combine(root.FullName, "AldaLio.sln"))) root = root.Parent;
-                Process.Start("bash", $"\"{root.FullName}/stubs/Site/assemble.sh\" \"{folder}\" {platform.Uri.Port} {bin.Parent.Name}").WaitForExit();
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-                host = Process.Start(new ProcessStartInfo("mono", $"\"{folder}/bin/AldaLio.Host.exe\" --site \"{folder}\" --port {port}") { UseShellExecute = false, RedirectStandardOutput = true });
-                host.StandardOutput.ReadLine();
-                host.StandardOutput.ReadToEndAsync();
-                client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/"), Timeout = TimeSpan.FromMinutes(5) };
             }
 
             // Settings.asmx SaveSettings with the key, the mapping lists given and no exclusions.
             public void SaveSettings(string mappings)
             {
                 var request = "{'GeneralSettings':{'Key':'" + Key + "'}," + mappings + ",'TranslationSettings':{'ExcludedPageTypePropertyIds':[],'ExcludedBlockTypeIds':[]}}";
-                Body(Call("admin", HttpMethod.Post, "EPiServer/AldaLio.Connector/Services/Settings.asmx/SaveSettings", JsonConvert.SerializeObject(new { request })));
+                Call("admin", HttpMethod.Post, "EPiServer/AldaLio.Connector/Services/Settings.asmx/SaveSettings", JsonConvert.SerializeObject(new { request }));
             }
 
             // Settings.asmx GetAllSettings (its first JSON value).
             public JToken Settings()
-                => JToken.ReadFrom(new JsonTextReader(new StringReader(Body(Call("admin", HttpMethod.Post, "EPiServer/AldaLio.Connector/Services/Settings.asmx/GetAllSettings", "{}")))));
+                => JToken.ReadFrom(new JsonTextReader(new StringReader(Call("admin", HttpMethod.Post, "EPiServer/AldaLio.Connector/Services/Settings.asmx/GetAllSettings", "{}"))));
 
             // Requests Admin.aspx; with a page, posts its form as a browser would, with the fields changed by name/value
             // pairs (value null: not posted, as an unticked box).
             public string Admin(string user, string page = null, params string[] fields)
             {
-                if (page == null) return Body(Call(user, HttpMethod.Get, AdminPath, null));
+                if (page == null) return Call(user, HttpMethod.Get, AdminPath);
                 var form = new Dictionary<string, string>();
                 foreach (Match input in Regex.Matches(page, "<input [^>]*>"))
                 {
@@ -136,31 +115,7 @@ namespace AldaLio.Tests.EpiServer
                 for (int i = 0; i + 1 < fields.Length; i += 2)
                     if (fields[i + 1] == null) form.Remove(fields[i]);
                     else form[fields[i]] = fields[i + 1];
-                return Body(Call(user, HttpMethod.Post, AdminPath, new FormUrlEncodedContent(form)));
-            }
-
-            public HttpResponseMessage Call(string user, HttpMethod method, string path, object content)
-            {
-                var request = new HttpRequestMessage(method, path);
-                request.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + user)));
-                if (content is string json) request.Content = new StringContent(json, Encoding.UTF8, "application/json");
-                if (content is HttpContent form) request.Content = form;
-                return client.SendAsync(request).Result;
-            }
-
-            private static string Body(HttpResponseMessage response)
-            {
-                var body = response.Content.ReadAsStringAsync().Result;
-                Assert.True(response.StatusCode == HttpStatusCode.OK, body);
-                return body;
-            }
-
-            public void Dispose()
-            {
-                host.Kill();
-                host.WaitForExit();
-                platform.Dispose();
-                Directory.Delete(folder, true);
+                return Call(user, HttpMethod.Post, AdminPath, new FormUrlEncodedContent(form));
             }
         }
     }

@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using AldaLio.Tests.Support;
@@ -46,7 +42,7 @@ namespace AldaLio.Tests.EpiServer
         {
             site.Fill("editor", "6");
             for (int i = 0; i < 10 && !site.Service("editor", "Basket.asmx/GetBasketContent").Contains("\"processingCount\":0"); i++)
-                site.Call("admin", HttpMethod.Get, "standin/jobs/run?name=AldaLio: Validate Baskets", null);
+                site.Call("admin", HttpMethod.Get, "standin/jobs/run?name=AldaLio: Validate Baskets");
             const string wizard = "ShowBasketWindow/ShowBasket.aspx";
 
             var page = site.Page("editor", wizard);
@@ -113,32 +109,15 @@ namespace AldaLio.Tests.EpiServer
             Assert.StartsWith("{\"basket\":[]}", site.Service("admin", "ProjectWebservice.asmx/GetLatestTransactionFancytree"));
         }
 
-        public class Site : IDisposable
+        public class Site : HostedSite
         {
             private const string Settings = "{'GeneralSettings':{'Key':'older-screens'},'LanguageMappings':[{'CmsLanguage':{'Language':'en'},'LwLanguage':'en-GB'}," +
                 "{'CmsLanguage':{'Language':'de'},'LwLanguage':'de-DE'}],'TerminologyMappings':[{'CynevexId':1,'Name':'Terms','IsDefault':true,'IsEnabled':true}]," +
                 "'WorkAreaMappings':[{'CynevexId':1,'Name':'General','IsDefault':true,'IsEnabled':true}],'ServiceMappings':[{'CynevexId':1,'Name':'Translation','IsDefault':true,'IsEnabled':true}]," +
                 "'InvoicingAccountMappings':[{'CynevexId':1,'Name':'Account','IsDefault':true,'IsEnabled':true}],'TranslationSettings':{'ExcludedPageTypePropertyIds':[],'ExcludedBlockTypeIds':[]},'EnableEpiserverProjects':false}";
 
-            private readonly PlatformProcess platform = new PlatformProcess("older-screens", 0);
-            private readonly string folder = Path.Combine(Path.GetTempPath(), "aldalio-older-screens-" + Guid.NewGuid().ToString("N"));
-            private readonly Process host;
-            private readonly HttpClient client;
-
-            public Site()
+            public Site() : base("older-screens")
             {
-                var bin = new DirectoryInfo(Path.GetDirectoryName(typeof(Site).Assembly.Location));
-                var root = bin;
-                while (!File.Exists(Path.Combine(root.FullName, "AldaLio.sln"))) root = root.Parent;
-                Process.Start("bash", $"\"{root.FullName}/stubs/Site/assemble.sh\" \"{folder}\" {platform.Uri.Port} {bin.Parent.Name}").WaitForExit();
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
-                host = Process.Start(new ProcessStartInfo("mono", $"\"{folder}/bin/AldaLio.Host.exe\" --site \"{folder}\" --port {port}") { UseShellExecute = false, RedirectStandardOutput = true });
-                host.StandardOutput.ReadLine();
-                host.StandardOutput.ReadToEndAsync();
-                client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/"), Timeout = TimeSpan.FromMinutes(5) };
                 Service("admin", "Settings.asmx/SaveSettings", new { request = Settings });
             }
 
@@ -164,26 +143,6 @@ namespace AldaLio.Tests.EpiServer
                     form[select.Groups[1].Value] = select.Groups[2].Value;
                 for (int i = 0; i + 1 < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
                 return Call(user, HttpMethod.Post, path.Split('?')[0], new FormUrlEncodedContent(form));
-            }
-
-            public string Call(string user, HttpMethod method, string path, object content)
-            {
-                var request = new HttpRequestMessage(method, path);
-                request.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + user)));
-                if (content is string json) request.Content = new StringContent(json, Encoding.UTF8, "application/json");
-                if (content is HttpContent form) request.Content = form;
-                var response = client.SendAsync(request).Result;
-                var body = response.Content.ReadAsStringAsync().Result;
-                Assert.True(response.StatusCode == HttpStatusCode.OK, body);
-                return body;
-            }
-
-            public void Dispose()
-            {
-                host.Kill();
-                host.WaitForExit();
-                platform.Dispose();
-                Directory.Delete(folder, true);
             }
         }
     }
