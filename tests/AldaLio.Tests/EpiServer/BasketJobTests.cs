@@ -137,8 +137,11 @@ namespace AldaLio.Tests.EpiServer
             Assert.Equal("{'validCount':0,'failedCount':0,'processingCount':2}", Text(basket["basketState"]));
             Assert.Equal("200 {\"languageRestriction\":\"en\"}", Call(_ => new BasketState().GetBasketState()));
 
-            // The validation job uploads the items to the platform; the words are counted on the selected valid ones.
-            Call(_ => Cms.RunJob("AldaLio: Validate Baskets"));
+            // The validation job uploads the items to the platform (run as the scheduler does, until none is left in process:
+            // one whose validation met a recoverable platform error waits for the next run); the words are counted on the
+            // selected valid ones.
+            for (var run = 0; run < 5 && !Text(Body(Call(_ => new Basket().GetBasketContent()))["basketState"]).Contains("'processingCount':0"); run++)
+                Call(_ => Cms.RunJob("AldaLio: Validate Baskets"));
             Assert.Equal("{'validCount':2,'failedCount':0,'processingCount':0}", Text(Body(Call(_ => new Basket().RevalidateBasket()))["basketState"]));
             var all = (int)Body(Call(_ => new Basket().GetWordsCount()))["wordsCount"];
             var teaser = Selectable(basket["basket"])["Spring teaser"];

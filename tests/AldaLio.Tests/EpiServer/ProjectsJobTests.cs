@@ -16,9 +16,11 @@ using AldaLio.Connectors.EpiServer.Services;
 using AldaLio.Tests.Support;
 using EPiServer;
 using EPiServer.Core;
+using EPiServer.Data.Dynamic;
 using EPiServer.ServiceLocation;
 using EPiServer.StandIn;
 using Ionic.Zip;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -55,10 +57,16 @@ namespace AldaLio.Tests.EpiServer
                 var about = In("admin", a => Write(Content.GetDescendents(ContentReference.RootPage).First(r => Content.Get<IContent>(r).Name == a).ID), "About us").Substring(4);
                 In("editor", a => new Gadget().TryAddBasketItems(a, false, "en"), about);
                 In("editor", a => new TemporaryBasket().CommitTemporaryBasket(a), "{'ExcludedItemIds':[]}");
-                In("admin", a => Write(Cms.RunJob(a)), "AldaLio: Validate Baskets");
+                // As the scheduler runs it, until no item is left in process (one whose validation met a recoverable
+                // platform error waits for the next run).
+                for (var run = 0; run < 5 && (run == 0 || InProcess()); run++)
+                    In("admin", a => Write(Cms.RunJob(a)), "AldaLio: Validate Baskets");
                 In("editor", a => new ProjectCreation().CreateProject(a), $"{{'Title':'{title}','Items':['{about}'],'ServiceId':1,'TerminologyId':1,'InvoicingAccountId':1," +
                     $"'WorkAreaId':1,'Briefing':'Short','DeliveryDate':'{deadline:o}','SourceLanguage':'en','CmsTargetLanguages':['de','sv']}}");
             }
+
+            private bool InProcess() => In("admin", a => Write(JArray.Parse(JsonConvert.SerializeObject(DynamicDataStoreFactory.Instance.GetStore("AldaLio.Basket").LoadAllAsPropertyBag()))
+                .Where(b => (string)b["Owner"] == a).SelectMany(b => JArray.Parse((string)b["Json"])).Any(i => !(bool)i["IsValid"] && i["ErrorMessage"].Type == JTokenType.Null) ? "yes" : ""), "editor") != "200 ";
 
             // "<status> <body>" of the call in the site as the user (admin: role WebAdmins).
             public string In(string user, Action<string> call, string argument = null) => Call(user, user == "admin" ? new[] { "WebAdmins" } : new string[0], call, argument);
