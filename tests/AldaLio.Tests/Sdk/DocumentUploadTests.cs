@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using AldaLio.Tests.Support;
 using AldaLio.Translation.Client;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -30,10 +30,7 @@ namespace AldaLio.Tests.Sdk
         [Fact]
         public async Task UploadWritesEachFramesTextCommentAndMetadata()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = PlatformProcess.FreePort();
             var http = new HttpListener();
             http.Prefixes.Add("http://127.0.0.1:" + port + "/");
             http.Start();

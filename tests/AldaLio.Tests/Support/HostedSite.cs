@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using System.Net.Sockets;
 using System.Text;
 using Xunit;
 
@@ -24,14 +23,9 @@ namespace AldaLio.Tests.Support
         {
             Platform = new PlatformProcess(key, 0);
             var bin = new DirectoryInfo(Path.GetDirectoryName(typeof(HostedSite).Assembly.Location));
-            var root = bin;
-            while (!File.Exists(Path.Combine(root.FullName, "AldaLio.sln"))) root = root.Parent;
-            var assemble = Process.Start("bash", $"\"{root.FullName}/stubs/Site/assemble.sh\" \"{folder}\" {Platform.Uri.Port} {bin.Parent.Name}");
+            var assemble = Process.Start("bash", $"\"{PlatformProcess.RepositoryRoot(bin.FullName)}/stubs/Site/assemble.sh\" \"{folder}\" {Platform.Uri.Port} {bin.Parent.Name}");
             assemble.WaitForExit();
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = PlatformProcess.FreePort();
             host = Process.Start(new ProcessStartInfo("mono", $"\"{folder}/bin/AldaLio.Host.exe\" --site \"{folder}\" --port {port}") { UseShellExecute = false, RedirectStandardOutput = true });
             string line = host.StandardOutput.ReadLine();
             host.StandardOutput.ReadToEndAsync();

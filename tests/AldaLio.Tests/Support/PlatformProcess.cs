@@ -21,14 +21,9 @@ namespace AldaLio.Tests.Support
         // finishAfter: seconds until an assignment finishes by itself (0: only through the stand-in routes).
         public PlatformProcess(string key, double finishAfter, string dataFile = null)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = FreePort();
             var bin = new DirectoryInfo(Path.GetDirectoryName(typeof(PlatformProcess).Assembly.Location));
-            var root = bin;
-            while (!File.Exists(Path.Combine(root.FullName, "AldaLio.sln"))) root = root.Parent;
-            string exe = Path.Combine(root.FullName, "stubs", "TranslationPlatform", "bin", bin.Parent.Name, "net48", "AldaLio.TranslationPlatform.exe");
+            string exe = Path.Combine(RepositoryRoot(bin.FullName), "stubs", "TranslationPlatform", "bin", bin.Parent.Name, "net48", "AldaLio.TranslationPlatform.exe");
             string arguments = $"\"{exe}\" --port {port} --key {key} --finish-after {finishAfter.ToString(CultureInfo.InvariantCulture)}"
                 + (dataFile == null ? "" : $" --data \"{dataFile}\"");
             process = Process.Start(new ProcessStartInfo("mono", arguments) { UseShellExecute = false, RedirectStandardOutput = true });
@@ -37,6 +32,24 @@ namespace AldaLio.Tests.Support
                 throw new InvalidOperationException("The translation platform replacement did not start: " + line);
             Uri = new Uri($"http://127.0.0.1:{port}/");
             Key = key;
+        }
+
+        // A port on 127.0.0.1 that nothing listens on.
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        // The repository's folder (the one holding AldaLio.sln) at or above the folder.
+        public static string RepositoryRoot(string folder)
+        {
+            var root = new DirectoryInfo(folder);
+            while (!File.Exists(Path.Combine(root.FullName, "AldaLio.sln"))) root = root.Parent;
+            return root.FullName;
         }
 
         // Calls a route with the key, e.g. ("POST", "standin/assignments/7/finish"); returns the body.

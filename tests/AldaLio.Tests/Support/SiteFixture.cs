@@ -80,9 +80,7 @@ namespace AldaLio.Tests.Support
             // tests: the tests' own folder (the site's bin links to it), under the repository.
             public void Start(string tests)
             {
-                var root = new DirectoryInfo(tests);
-                while (!File.Exists(Path.Combine(root.FullName, "AldaLio.sln"))) root = root.Parent;
-                Cms.LanguageFolder = Path.Combine(root.FullName, "002_AldaLioConnectorsEpiServer", "module", "AldaLio.Connector", "lang");
+                Cms.LanguageFolder = Path.Combine(PlatformProcess.RepositoryRoot(tests), "002_AldaLioConnectorsEpiServer", "module", "AldaLio.Connector", "lang");
                 foreach (var language in SiteContent.Languages) Cms.AddLanguage(language);
                 Cms.Initialize(typeof(AldaLioConnectorModule).Assembly, typeof(SiteContent).Assembly);
                 SiteContent.Seed();
