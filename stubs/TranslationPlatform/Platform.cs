@@ -207,8 +207,8 @@ namespace AldaLio.TranslationPlatform
                     errors.Add(new ValidationError { FrameIndex = 0, Message = "The document has no frames." });
                 else
                     for (int i = 0; i < frames.Count; i++)
-                        if (string.IsNullOrEmpty(frames[i]?.Text))
-                            errors.Add(new ValidationError { FrameIndex = i, Message = "The frame has no text." });
+                        if ((frames[i]?.Text ?? "").Any(c => c < ' ' && c != '\t' && c != '\n' && c != '\r'))
+                            errors.Add(new ValidationError { FrameIndex = i, Message = "The frame contains a control character." });
             }
             else if (document.Content.Length == 0)
                 errors.Add(new ValidationError { FrameIndex = 0, Message = "The document is empty." });
@@ -216,7 +216,7 @@ namespace AldaLio.TranslationPlatform
             document.Status = errors.Count == 0 ? ValidationStatus.Succeeded : ValidationStatus.Failed;
         }
 
-        // "Translates" each source document: the same frames and metadata, each text marked with the target language.
+        // "Translates" each source document: the same frames and metadata, each non-empty text marked with the target language.
         private void Finish(Project project, Assignment assignment)
         {
             foreach (var item in assignment.Documents)
@@ -226,7 +226,7 @@ namespace AldaLio.TranslationPlatform
                 var parsed = IsFrames(source) ? Parse(content) : null;
                 if (parsed?.Frames != null)
                 {
-                    foreach (var frame in parsed.Frames.Where(f => f != null))
+                    foreach (var frame in parsed.Frames.Where(f => !string.IsNullOrEmpty(f?.Text)))
                         frame.Text = "[" + assignment.TargetLanguage + "] " + frame.Text;
                     content = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(parsed, Wire.Settings));
                 }

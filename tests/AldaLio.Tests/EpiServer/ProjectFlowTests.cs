@@ -50,7 +50,7 @@ namespace AldaLio.Tests.EpiServer
             Assert.Equal("Basket validation job has finished.", Validate("editor9"));
 
             var items = Basket("editor9").OrderBy(i => (string)i["Name"]).ToList();
-            Assert.Equal(new[] { "About us:True:40:", "Contact:False::The frame has no text.; The frame has no text.", "Old news:False::The item no longer exists.", "Spring teaser:True:10:" },
+            Assert.Equal(new[] { "About us:True:40:", "Contact:True:11:", "Old news:False::The item no longer exists.", "Spring teaser:True:10:" },
                 items.Select(i => $"{i["Name"]}:{i["IsValid"]}:{i["WordCount"]}:{i["ErrorMessage"]}"));
             Assert.NotNull((int?)items[0]["DocumentId"]);
             Assert.Contains(items[0]["ExportedFieldDescriptions"], d => (string)d["$type"] == "list");
@@ -81,7 +81,7 @@ namespace AldaLio.Tests.EpiServer
         [Fact]
         public void CheckoutOfAnEmptyBasketCreatesNothingAndAPlatformErrorIsKeptOnTheTemporaryProject()
         {
-            In("editor10e", a => new ProjectCreation().CreateProject(a), Request("Empty", DateTime.UtcNow.AddDays(3)));
+            In("editor10e", a => new ProjectCreation().CreateProject(a), Request("Empty", DateTime.UtcNow.AddDays(3), Find("About us")));
             Checkout("editor10e", "Late", a => new ProjectCreation().CreateProject(a), DateTime.UtcNow.AddDays(-1));
 
             var late = WaitFor(() => Records("AldaLio.TemporaryProject").FirstOrDefault(p => (string)p["Metadata"]["Title"] == "Late" && (string)p["ErrorMessage"] != null));
@@ -93,24 +93,29 @@ namespace AldaLio.Tests.EpiServer
         [Fact]
         public void ImportJobImportsFinishedAssignmentsAsNewVersionsIntoCmsProjects()
         {
-            var project = CreatedProject("editor11", "Import");
+            var project = CreatedProject("editor11", "Import", "Contact");
             foreach (var assignment in project["Assignments"])
                 site.Platform.CallAsync("POST", $"standin/assignments/{assignment["CynevexId"]}/finish").Wait();
 
             In("admin", a => Write(Cms.RunJob(a)), "AldaLio: Import Projects");
 
-            // The seed has "About us" in German (a new version is added, the published one stays) but not in Swedish.
+            // The seed has "About us" and "Contact" in German (a new version is added, the published one stays) but not in
+            // Swedish. Contact's empty Teaser fields stay empty.
 
             project = WaitFor(() => Records("AldaLio.Project").FirstOrDefault(p => (string)p["Title"] == "Import" && p["Assignments"].All(a => (int?)a["EpiProjectId"] != null)));
             foreach (var assignment in project["Assignments"])
             {
-                var item = assignment["TranslatedItems"].Single();
-                Assert.Equal(3, (int)item["Status"]);
+                var items = assignment["TranslatedItems"].ToDictionary(i => (string)i["ContentReference"]);
+                var item = items[Find("About us")];
+                Assert.All(items.Values, i => Assert.Equal(3, (int)i["Status"]));
                 string language = (string)assignment["TargetLanguageMapping"]["CynevexLanguage"], link = $"{item["ContentReference"]}_{item["ImportedItemVersion"]}";
+                string contact = $"{Find("Contact")}_{items[Find("Contact")]["ImportedItemVersion"]}";
                 Assert.Equal($"[{language}] About us|[{language}] About us|[{language}] <p>We make <em>good</em> things.</p><div data-contentlink=\"{Find("Spring teaser")}\"></div>|" +
                     $"[{language}] Who we are|[{language}] <p>A small team.</p>|[{language}] Contact/[{language}] Contact us|[{language}] Founded/[{language}] <p>In 1999.</p>,[{language}] Staff/[{language}] <p>Twelve people.</p>|{Find("Contact")}|False",
                     In("admin", a => Write(Page(a)), link));
-                Assert.Equal(link + ":" + (string)assignment["TargetLanguageMapping"]["CmsLanguage"], In("admin", a => Write(CmsProjectItems(a)), (string)assignment["EpiProjectId"]));
+                Assert.Equal($"[{language}] Contact|[{language}] Contact us|[{language}] <p>Write to us any time.</p>||||||False", In("admin", a => Write(Page(a)), contact));
+                string cmsLanguage = (string)assignment["TargetLanguageMapping"]["CmsLanguage"];
+                Assert.Equal(contact + ":" + cmsLanguage + "," + link + ":" + cmsLanguage, In("admin", a => Write(CmsProjectItems(a)), (string)assignment["EpiProjectId"]));
             }
             Assert.Equal("Über uns", In("admin", a => Write(PublishedGermanHeading(a)), Find("About us")));
         }
@@ -131,22 +136,24 @@ namespace AldaLio.Tests.EpiServer
             Assert.Equal(new[] { "de-DE:3", "sv-SE:7" }, project["Assignments"].Select(a => $"{a["TargetLanguageMapping"]["CynevexLanguage"]}:{a["TranslatedItems"][0]["Status"]}"));
         }
 
-        private JToken CreatedProject(string user, string title)
+        private JToken CreatedProject(string user, string title, params string[] others)
         {
-            Checkout(user, title, a => new ProjectCreation().CreateProject(a));
+            Checkout(user, title, a => new ProjectCreation().CreateProject(a), null, others);
             return WaitFor(() => Records("AldaLio.Project").FirstOrDefault(p => (string)p["Title"] == title));
         }
 
-        // The editor adds the site's "About us" page to the basket, the validation job runs, and the basket is checked out.
-        private void Checkout(string user, string title, Action<string> create, DateTime? deadline = null)
+        // The editor adds the site's "About us" page (and the other pages named) to the basket, the validation job runs,
+        // and the basket is checked out.
+        private void Checkout(string user, string title, Action<string> create, DateTime? deadline = null, params string[] others)
         {
-            Add(user, Find("About us"));
+            var ids = new[] { "About us" }.Concat(others).Select(Find).ToArray();
+            Add(user, ids);
             Validate(user);
-            In(user, create, Request(title, deadline ?? DateTime.UtcNow.AddDays(3)));
+            In(user, create, Request(title, deadline ?? DateTime.UtcNow.AddDays(3), ids));
         }
 
-        private string Request(string title, DateTime deadline) =>
-            $"{{'Title':'{title}','Items':['{Find("About us")}'],'ServiceId':1,'TerminologyId':1,'InvoicingAccountId':1,'WorkAreaId':1,'Briefing':'Short','DeliveryDate':'{deadline:o}','SourceLanguage':'en','CmsTargetLanguages':['de','sv']}}";
+        private string Request(string title, DateTime deadline, params string[] ids) =>
+            $"{{'Title':'{title}','Items':['{string.Join("','", ids)}'],'ServiceId':1,'TerminologyId':1,'InvoicingAccountId':1,'WorkAreaId':1,'Briefing':'Short','DeliveryDate':'{deadline:o}','SourceLanguage':'en','CmsTargetLanguages':['de','sv']}}";
 
         // As in the gadget: each item goes to the temporary basket, which is committed into the editor's basket.
         private void Add(string user, params string[] ids)
@@ -206,8 +213,8 @@ namespace AldaLio.Tests.EpiServer
         private static string Page(string link)
         {
             var p = Repository.Get<ArticlePage>(ContentReference.Parse(link));
-            return string.Join("|", p.Name, p.Heading, p.MainBody, p.Teaser.Heading, p.Teaser.Text, string.Join(",", p.RelatedLinks.Select(l => l.Text + "/" + l.Title)),
-                string.Join(",", p.Facts.Select(f => f.Title + "/" + f.Text)), p.ContactPage.ID, p.CheckPublishedStatus(PagePublishedStatus.Published));
+            return string.Join("|", p.Name, p.Heading, p.MainBody, p.Teaser.Heading, p.Teaser.Text, string.Join(",", p.RelatedLinks?.Select(l => l.Text + "/" + l.Title) ?? new string[0]),
+                string.Join(",", p.Facts?.Select(f => f.Title + "/" + f.Text) ?? new string[0]), p.ContactPage?.ID, p.CheckPublishedStatus(PagePublishedStatus.Published));
         }
 
         private static string PublishedGermanHeading(string id)
@@ -217,6 +224,6 @@ namespace AldaLio.Tests.EpiServer
         }
 
         private static string CmsProjectItems(string projectId) =>
-            string.Join(",", new ProjectRepository().ListItems(int.Parse(projectId)).Select(i => i.ContentLink + ":" + i.Language.Name));
+            string.Join(",", new ProjectRepository().ListItems(int.Parse(projectId)).Select(i => i.ContentLink + ":" + i.Language.Name).OrderBy(i => i));
     }
 }

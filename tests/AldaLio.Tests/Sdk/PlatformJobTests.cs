@@ -33,14 +33,14 @@ namespace AldaLio.Tests.Sdk
         [Fact]
         public async Task UploadedDocumentsAreValidatedWithTheirFrameErrors()
         {
-            ValidatedDocument valid = await (await Document.UploadAsync(new[] { "Hello", "World" }, English)).ValidateAsync();
-            ValidatedDocument invalid = await (await Document.UploadAsync(new[] { "Hello", "" }, English)).ValidateAsync();
+            ValidatedDocument valid = await (await Document.UploadAsync(new[] { "Hello", "", "World" }, English)).ValidateAsync();
+            ValidatedDocument invalid = await (await Document.UploadAsync(new[] { "Hello", "", "Wor\u0007ld" }, English)).ValidateAsync();
 
             Assert.Equal(DocumentValidationStatus.Succeeded, valid.Status);
             Assert.Equal(DocumentValidationStatus.Failed, invalid.Status);
             DocumentValidationError error = Assert.Single(invalid.Errors);
-            Assert.Equal(1, error.FrameIndex);
-            Assert.Equal("The frame has no text.", error.Message);
+            Assert.Equal(2, error.FrameIndex);
+            Assert.Equal("The frame contains a control character.", error.Message);
         }
 
         [Fact]
