@@ -105,11 +105,9 @@ namespace AldaLio.Tests.EpiServer
             project = WaitFor(() => Records("AldaLio.Project").FirstOrDefault(p => (string)p["Title"] == "Import" && p["Assignments"].All(a => (int?)a["EpiProjectId"] != null)));
             foreach (var assignment in project["Assignments"])
             {
-                var items = assignment["TranslatedItems"].ToDictionary(i => (string)i["ContentReference"]);
-                var item = items[Find("About us")];
-                Assert.All(items.Values, i => Assert.Equal(3, (int)i["Status"]));
-                string language = (string)assignment["TargetLanguageMapping"]["CynevexLanguage"], link = $"{item["ContentReference"]}_{item["ImportedItemVersion"]}";
-                string contact = $"{Find("Contact")}_{items[Find("Contact")]["ImportedItemVersion"]}";
+                Assert.All(assignment["TranslatedItems"], i => Assert.Equal(3, (int)i["Status"]));
+                var links = assignment["TranslatedItems"].ToDictionary(i => (string)i["ContentReference"], i => $"{i["ContentReference"]}_{i["ImportedItemVersion"]}");
+                string language = (string)assignment["TargetLanguageMapping"]["CynevexLanguage"], link = links[Find("About us")], contact = links[Find("Contact")];
                 Assert.Equal($"[{language}] About us|[{language}] About us|[{language}] <p>We make <em>good</em> things.</p><div data-contentlink=\"{Find("Spring teaser")}\"></div>|" +
                     $"[{language}] Who we are|[{language}] <p>A small team.</p>|[{language}] Contact/[{language}] Contact us|[{language}] Founded/[{language}] <p>In 1999.</p>,[{language}] Staff/[{language}] <p>Twelve people.</p>|{Find("Contact")}|False",
                     In("admin", a => Write(Page(a)), link));
