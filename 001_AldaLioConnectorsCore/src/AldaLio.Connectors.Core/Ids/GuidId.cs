@@ -14,7 +14,7 @@ namespace AldaLio.Connectors.Core.Ids
         }
 
         [DataMember]
-        public Guid Id { get; }
+        public Guid Id { get; private set; }
 
         public override bool Equals(object obj)
         {
