@@ -1,5 +1,8 @@
+using System.Runtime.Serialization;
+
 namespace AldaLio.Connectors.Core.Ids
 {
+    [DataContract]
     public abstract class Id
     {
         public abstract override bool Equals(object obj);
