@@ -18,7 +18,7 @@ namespace AldaLio.Connectors.Core.Migration
         {
             return migrationsAssembly
                 .GetTypes()
-                .Where(t => typeof(IVersionMigration).IsAssignableFrom(t))
+                .Where(t => typeof(IVersionMigration).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface)
                 .Select(migrationClass => (IVersionMigration)Activator.CreateInstance(migrationClass))
                 .ToList();
         }
