@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace AldaLio.Connectors.Core.Serialization
@@ -18,7 +19,7 @@ namespace AldaLio.Connectors.Core.Serialization
 
         private static void RemoveFrom(JToken parsed, string jsonPath)
         {
-            foreach (var valueNode in FindPropertyByJsonPath(parsed, jsonPath))
+            foreach (var valueNode in FindPropertyByJsonPath(parsed, jsonPath).ToList())
             {
                 RemoveProperty(valueNode);
             }
