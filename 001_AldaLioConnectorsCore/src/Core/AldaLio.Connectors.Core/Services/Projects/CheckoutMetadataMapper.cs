@@ -53,6 +53,7 @@ namespace AldaLio.Connectors.Core.Services.Projects {
             var metadata = this.GetMetadata();
             metadata.Title = request.Title;
             metadata.TargetLanguages = this.MapTargetLanguages(request.CmsTargetLanguages);
+            metadata.Deadline = DateTimeOffset.Now.AddMinutes(DemoProjectTimeOffsetInMinutes);
             return metadata;
         }
 
