@@ -10,7 +10,7 @@ namespace AldaLio.Connectors.Core.Api
         private readonly string name;
         private readonly SemaphoreSlim semaphore;
 
-        private static readonly IDictionary<string, GlobalSemaphore> Semaphores = new ConcurrentDictionary<string, GlobalSemaphore>();
+        private static readonly ConcurrentDictionary<string, GlobalSemaphore> Semaphores = new ConcurrentDictionary<string, GlobalSemaphore>();
 
         private GlobalSemaphore(string name, SemaphoreSlim semaphore)
         {
@@ -26,8 +26,7 @@ namespace AldaLio.Connectors.Core.Api
             }
 
             semaphore = new GlobalSemaphore(name, new SemaphoreSlim(initialCount: requestCount, maxCount: requestCount));
-            Semaphores.Add(name, semaphore);
-            return semaphore;
+            return Semaphores.GetOrAdd(name, semaphore);
         }
 
         public Task Enter(CancellationToken token)
