@@ -14,7 +14,10 @@ namespace AldaLio.Connectors.Core.Basket
         {
             var user = userManager.GetCurrentUser();
 
-            return !Baskets.ContainsKey(user.Login) ? null : Baskets.FirstOrDefault(x => x.Key == user.Login).Value;
+            lock (Baskets)
+            {
+                return !Baskets.ContainsKey(user.Login) ? null : Baskets.FirstOrDefault(x => x.Key == user.Login).Value;
+            }
         }
 
         public static ITemporaryBasket CreateTemporaryBasket(
@@ -50,12 +53,15 @@ namespace AldaLio.Connectors.Core.Basket
 
             var temporaryBasket = TemporaryBasket.Create(basket, items, validator);
 
-            if (Baskets.ContainsKey(user.Login))
+            lock (Baskets)
             {
-                Baskets.Remove(user.Login);
-            }
+                if (Baskets.ContainsKey(user.Login))
+                {
+                    Baskets.Remove(user.Login);
+                }
 
-            Baskets.Add(user.Login, temporaryBasket);
+                Baskets.Add(user.Login, temporaryBasket);
+            }
 
             return temporaryBasket;
         }
