@@ -17,7 +17,7 @@ namespace AldaLio.Connectors.Core
 
         private static void RemoveFrom(JToken parsed, string jsonPath)
         {
-            var matchedProperties = FindPropertyByJsonPath(parsed, jsonPath);
+            var matchedProperties = new List<JToken>(FindPropertyByJsonPath(parsed, jsonPath));
             foreach (var node in matchedProperties)
             {
                 RemoveProperty(node);
