@@ -284,7 +284,7 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
 
             if(projectMetadata.TargetLanguages != null && projectMetadata.TargetLanguages.Any())
             {
-                assignedCultures = projectMetadata.TargetLanguages.Select(mapping => mapping.CmsLanguage).ToList();
+                assignedCultures = projectMetadata.TargetLanguages.Select(m => m.CmsLanguage).ToList();
             }
 
             AddTargetLanguages(mapping, sourceLanguageMapping, assignedCultures);
@@ -347,7 +347,7 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
 
             if (!string.IsNullOrEmpty(metadata.Title))
             {
-                tbProjectName.Text = metadata.Title;
+                tbProjectName.Text = HttpUtility.HtmlDecode(metadata.Title);
             }
             else
             {
@@ -363,7 +363,7 @@ namespace AldaLio.Connectors.EpiServer.ModalWindows.ShowBasketWindow
 
             if (!string.IsNullOrEmpty(metadata.Briefing))
             {
-                tbBriefing.Text = metadata.Briefing;
+                tbBriefing.Text = HttpUtility.HtmlDecode(metadata.Briefing);
             }
         }
 
