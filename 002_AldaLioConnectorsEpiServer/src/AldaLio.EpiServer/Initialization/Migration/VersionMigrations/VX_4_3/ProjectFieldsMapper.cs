@@ -12,7 +12,9 @@ namespace AldaLio.Connectors.EpiServer.Initialization.Migration.VersionMigration
             var projectId = rootObject.Property("Id").Value;
             var assignments = (JArray) rootObject.Property("Assignments").Value;
 
-            var items = MapItemsFrom((JObject) assignments[0]);
+            var items = assignments.Count > 0
+                ? MapItemsFrom((JObject) assignments[0])
+                : new System.Collections.Generic.List<object>();
             var projectFields = new { ProjectId = projectId, Items = items };
 
             foreach (var assignment in assignments)
