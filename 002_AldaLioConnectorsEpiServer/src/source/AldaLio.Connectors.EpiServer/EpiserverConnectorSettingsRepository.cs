@@ -40,7 +40,7 @@ namespace AldaLio.Connectors.EpiServer
             {
                 var store = GetStore();
                 var dto = ConnectorSettingsDto.FromConnectorSettings(settings);
-                var connectorSettingsEntity = GetConnectorSettingsEntity(store);
+                var connectorSettingsEntity = GetConnectorSettingsEntity(store) ?? new ConnectorSettingsEntity();
                 connectorSettingsEntity.UpdateJson(dto);
                 store.Save(connectorSettingsEntity);
             }
