@@ -48,7 +48,7 @@ namespace AldaLio.EpiServer.Translation.AddOn.Strategies.Transaction
             }
             foreach (var expendableProp in content.Property.Where(data => data.Type == PropertyDataType.Block))
             {
-                result = FindProperty(expendableProp as IContentData, propertyId);
+                result = (expendableProp.Value as IContentData)?.FindProperty(propertyId);
                 if (result != null)
                 {
                     return result;
