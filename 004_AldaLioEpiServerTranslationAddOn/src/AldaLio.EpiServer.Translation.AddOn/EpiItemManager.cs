@@ -58,7 +58,7 @@ namespace AldaLio.EpiServer.Translation.AddOn
             var fields = new List<Field>();
             foreach (var metadata in metadatas)
             {
-                var property = content.Property.FirstOrDefault(prop =>
+                var property = GetPropertiesRecursively(content).FirstOrDefault(prop =>
                 {
                     if (!(metadata.Id is MetadataPropertyId metadataPropertyId))
                     {
@@ -98,6 +98,25 @@ namespace AldaLio.EpiServer.Translation.AddOn
                 throw new System.Globalization.CultureNotFoundException();
             }
             return new LanguageMapping(cultureMapping.CynevexLanguage, cultureMapping.CmsLanguage);
+        }
+
+        private static IEnumerable<PropertyData> GetPropertiesRecursively(IContentData content)
+        {
+            foreach (var prop in content.Property)
+            {
+                yield return prop;
+            }
+
+            foreach (var prop in content.Property)
+            {
+                if (prop.Type == PropertyDataType.Block && prop.Value is IContentData block)
+                {
+                    foreach (var inner in GetPropertiesRecursively(block))
+                    {
+                        yield return inner;
+                    }
+                }
+            }
         }
 
         private static void AddPropertyFramesRecursively(IContentData content, ICollection<FieldMetadata> metadatas)
