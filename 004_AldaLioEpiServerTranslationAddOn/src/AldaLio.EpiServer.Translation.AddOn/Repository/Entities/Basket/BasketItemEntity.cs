@@ -55,6 +55,8 @@ namespace AldaLio.EpiServer.Translation.AddOn.Repository.Entities.Basket
                 {
                     return new ValidBasketItem(uploadedItem, ValidDocumentId.Value);
                 }
+
+                return uploadedItem;
             }
 
             return baseItem;
