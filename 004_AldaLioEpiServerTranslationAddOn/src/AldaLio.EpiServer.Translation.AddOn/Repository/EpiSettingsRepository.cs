@@ -43,7 +43,7 @@ namespace AldaLio.EpiServer.Translation.AddOn.Repository
 
                 var dto = ConnectorSettingsDto.FromConnectorSettings(settings);
 
-                var entity = GetConnectorSettingsEntity(store);
+                var entity = GetConnectorSettingsEntity(store) ?? new ConnectorSettingsEntity();
                 entity.UpdateJson(dto);
                 store.Save(entity);
             }
