@@ -26,7 +26,7 @@ namespace AldaLio.Connectors.EpiServer.Pages.Components
         {
             get
             {
-                return GroupName + NamingContainer.ClientID;
+                return GroupName + (NamingContainer.NamingContainer ?? NamingContainer).ClientID;
             }
         }
 
