@@ -1030,6 +1030,14 @@ namespace AldaLio.Translation.Client
                 {
                     exception = e;
                 }
+                catch (ArgumentOutOfRangeException e)
+                {
+                    exception = e;
+                }
+                catch (InvalidOperationException e)
+                {
+                    exception = e;
+                }
 
                 if (exception != null)
                 {
@@ -1060,8 +1068,8 @@ namespace AldaLio.Translation.Client
                 if (pendingInfo == null || pendingInfo.Status != Contracts.ProjectStatus.Active)
                 {
                     TaskCompletionSource<object> waiting;
-                    CreatingProjects.TryRemove(creatingProject.Key, out waiting);
-                    waiting.TrySetResult(null);
+                    if (CreatingProjects.TryRemove(creatingProject.Key, out waiting))
+                        waiting.TrySetResult(null);
                     StopPollingIfNeededAsync();
                 }
             }
