@@ -1125,16 +1125,12 @@ namespace AldaLio.Translation.Client
             var validationWaiting = ValidatingDocuments.GetOrAdd(this, d => new TaskCompletionSource<object>());
             await StartValidationPollingIfNeededAsync().ConfigureAwait(false);
 
-            cancellationToken.Register(
-                () =>
-                {
-                    validationWaiting.TrySetCanceled();
-                    TaskCompletionSource<object> task;
-                    ValidatingDocuments.TryRemove(this, out task);
-                    StopValidationPollingIfNeededAsync();
-                });
-
-            await validationWaiting.Task.ConfigureAwait(false);
+            var cancellationWaiting = new TaskCompletionSource<object>();
+            using (cancellationToken.Register(() => cancellationWaiting.TrySetCanceled()))
+            {
+                var finished = await Task.WhenAny(validationWaiting.Task, cancellationWaiting.Task).ConfigureAwait(false);
+                await finished.ConfigureAwait(false);
+            }
         }
     }
 }
