@@ -74,6 +74,7 @@ namespace AldaLio.Tests.EpiServer
                 Assert.Equal(new[] { "de-DE", "sv-SE" }, project["Assignments"].Select(a => (string)a["TargetLanguageMapping"]["CynevexLanguage"]));
                 Assert.All(project["Assignments"], a => Assert.Equal((string)Find("About us"), (string)a["TranslatedItems"].Single()["ContentReference"]));
                 Assert.Equal(title == "Demo", (bool)project["IsDemoMode"]);
+                Assert.Equal(title == "Demo", ((DateTimeOffset)project["Deadline"] - DateTimeOffset.Now).Duration() < TimeSpan.FromMinutes(2));
                 Assert.Equal(40, (int)project["WordCount"]);
             }
         }
