@@ -50,8 +50,12 @@ namespace AldaLio.Tests.EpiServer
             Assert.Contains("value=\"de\"", page);
             page = site.Page("editor", wizard, page, "btnNext", "Next", "cblTargetLanguages$0", "de");
             Assert.Contains("<option selected=\"selected\" value=\"1\">Translation</option>", page);
-            page = site.Page("editor", wizard, page, "btnNext", "Next", "tbDeliveryDate", "2030-12-31 10:00", "tbBriefing", "Thanks");
+            page = site.Page("editor", wizard, page, "btnNext", "Next", "tbProjectName", "Q&A", "tbDeliveryDate", "2030-12-31 10:00", "tbBriefing", "Thanks");
             Assert.Contains("Root/Home/About us", page);
+            // Back to the project step and on again: the title reads as it was typed.
+            page = site.Page("editor", wizard, page, "btnBack", "Back");
+            Assert.Contains("value=\"Q&amp;A\"", page);
+            page = site.Page("editor", wizard, page, "btnNext", "Next");
             Assert.Contains("1: German", page);
             page = site.Page("editor", wizard, page, "btnNext", "Confirm");
             Assert.Contains("The project is being created.", page);
