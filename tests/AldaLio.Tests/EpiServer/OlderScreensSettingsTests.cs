@@ -34,6 +34,7 @@ namespace AldaLio.Tests.EpiServer
             var page = site.Admin("admin");
             var facts = Regex.Match(page, "ArticlePage: Facts</span></td>\\s*<td><input [^>]*name=\"([^\"]+)\"").Groups[1].Value;
             var marketing = Regex.Match(page, "Marketing</span></td>\\s*<td><input [^>]*name=\"([^\"]+)\"[^>]*/></td>\\s*<td><span><input [^>]*name=\"([^\"]+)\" value=\"([^\"]+)\"");
+            Assert.Single(Regex.Matches(page, "type=\"radio\" name=\"([^\"]*WorkAreas[^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value).Distinct());
 
             site.Admin("admin", page, "RptCultures$ctl00$DdlCynevexLanguage", "en-GB", facts, null, marketing.Groups[1].Value, "on",
                 marketing.Groups[2].Value, marketing.Groups[3].Value, "SaveBtn", "Save");
