@@ -309,12 +309,12 @@ namespace AldaLio.EpiServer.Translation.AddOn.ModalWindows.ShowBasketWindow
 
             if (string.IsNullOrEmpty(metadata.PurchaseOrderNumber) == false)
             {
-                this.tbPoReference.Text = metadata.PurchaseOrderNumber;
+                this.tbPoReference.Text = Server.HtmlDecode(metadata.PurchaseOrderNumber);
             }
 
             if (string.IsNullOrEmpty(metadata.Title) == false)
             {
-                this.tbProjectName.Text = metadata.Title;
+                this.tbProjectName.Text = Server.HtmlDecode(metadata.Title);
             }
             else
             {
@@ -338,7 +338,7 @@ namespace AldaLio.EpiServer.Translation.AddOn.ModalWindows.ShowBasketWindow
 
             if (string.IsNullOrEmpty(metadata.Briefing) == false)
             {
-                this.tbBriefing.Text = metadata.Briefing;
+                this.tbBriefing.Text = Server.HtmlDecode(metadata.Briefing);
             }
         }
 
