@@ -16,7 +16,7 @@ using Xunit;
 
 namespace AldaLio.Tests.EpiServer
 {
-    // Jobs 6 to 8: an editor fills the temporary basket (Gadget.asmx, SmartAdd.asmx), views and commits it
+    // An editor fills the temporary basket (Gadget.asmx, SmartAdd.asmx), views and commits it
     // (TemporaryBasket.asmx) and works with the basket (Basket.asmx, BasketState.asmx), in the site with its seeded
     // content: Home (3) with the block Spring teaser (4), the pages Contact (5) and About us (6, its text embeds the
     // teaser); Home is in en, de and sv, the others in en and de.

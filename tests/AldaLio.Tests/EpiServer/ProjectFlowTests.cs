@@ -20,7 +20,7 @@ using Xunit;
 
 namespace AldaLio.Tests.EpiServer
 {
-    // The add-on's main flow in the site (jobs 9-11): an editor's basket is validated by the scheduled job, checked out
+    // The add-on's main flow in the site: an editor's basket is validated by the scheduled job, checked out
     // into a project on the platform replacement, and the delivered translations are imported into the CMS. Each test
     // has an editor of its own (baskets and checkout data are per user); content is the site's seed.
     public class ProjectFlowTests : IClassFixture<ProjectFlowTests.Site>

@@ -26,7 +26,7 @@ using Xunit;
 
 namespace AldaLio.Tests.EpiServer
 {
-    // Jobs 12, 13, 14 and 16 in the site: the projects overview (Projects.asmx, Web API), re-import (ProjectReimport.asmx,
+    // In the site: the projects overview (Projects.asmx, Web API), re-import (ProjectReimport.asmx,
     // Web API), restart of a failed project creation (ProjectRestart.asmx) and the fault report (ExceptionToZipHandler).
     public class ProjectsJobTests : IClassFixture<ProjectsJobTests.Site>
     {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace AldaLio.Tests.EpiServer
 {
-    // Jobs 2 to 5: the connector's configuration (Settings.asmx), the platform's reference data (Languages.asmx,
+    // The connector's configuration (Settings.asmx), the platform's reference data (Languages.asmx,
     // CynevexItems.asmx, PlatformAccess.asmx), the translation settings trees (TranslationTrees.asmx) and an item's
     // fields (Items.asmx), called in the site as the site's users call them.
     public class SettingsJobTests : IClassFixture<SiteFixture>
