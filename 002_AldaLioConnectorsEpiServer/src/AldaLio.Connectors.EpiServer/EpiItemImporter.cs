@@ -54,7 +54,7 @@ namespace AldaLio.Connectors.EpiServer
                 var sourceContentReference = translatedItem.ItemId.ToContentReference();
                 var sourceItemReferenceWithVersion = new ContentReference(
                     sourceContentReference.ID,
-                    (int)translatedItem.SourceItemVersion);
+                    translatedItem.SourceItemVersion);
                 var sourceContent = this.GetContentFor(sourceLanguage, sourceItemReferenceWithVersion);
 
                 if (sourceContent == null)

@@ -34,7 +34,7 @@ namespace AldaLio.Connectors.Core.Project
 
         public static TranslatedItemStatus Create(int id, string errorMessage, string exceptionInfo)
         {
-            if (id == 6)
+            if (id == ExceptionTranslatedItemStatus.IdValue)
             {
                 return Exception(errorMessage, exceptionInfo);
             }
