@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Web;
+using AldaLio.Connectors.Core.Project;
 using AldaLio.Connectors.EpiServer.Initialization;
 using AldaLio.Connectors.EpiServer.Services;
 using AldaLio.Site;
@@ -72,7 +73,7 @@ namespace AldaLio.Tests.EpiServer
             {
                 var project = WaitFor(() => Records("AldaLio.Project").FirstOrDefault(p => (string)p["Title"] == title));
                 Assert.Equal(new[] { "de-DE", "sv-SE" }, project["Assignments"].Select(a => (string)a["TargetLanguageMapping"]["CynevexLanguage"]));
-                Assert.All(project["Assignments"], a => Assert.Equal((string)Find("About us"), (string)a["TranslatedItems"].Single()["ContentReference"]));
+                Assert.All(project["Assignments"], a => Assert.Equal(Find("About us"), (string)a["TranslatedItems"].Single()["ContentReference"]));
                 Assert.Equal(title == "Demo", (bool)project["IsDemoMode"]);
                 Assert.Equal(title == "Demo", ((DateTimeOffset)project["Deadline"] - DateTimeOffset.Now).Duration() < TimeSpan.FromMinutes(2));
                 Assert.Equal(40, (int)project["WordCount"]);
@@ -106,7 +107,7 @@ namespace AldaLio.Tests.EpiServer
             project = WaitFor(() => Records("AldaLio.Project").FirstOrDefault(p => (string)p["Title"] == "Import" && p["Assignments"].All(a => (int?)a["EpiProjectId"] != null)));
             foreach (var assignment in project["Assignments"])
             {
-                Assert.All(assignment["TranslatedItems"], i => Assert.Equal(3, (int)i["Status"]));
+                Assert.All(assignment["TranslatedItems"], i => Assert.Equal(TranslatedItemStatus.Imported.Id, (int)i["Status"]));
                 var links = assignment["TranslatedItems"].ToDictionary(i => (string)i["ContentReference"], i => $"{i["ContentReference"]}_{i["ImportedItemVersion"]}");
                 string language = (string)assignment["TargetLanguageMapping"]["CynevexLanguage"], link = links[Find("About us")], contact = links[Find("Contact")];
                 Assert.Equal($"[{language}] About us|[{language}] About us|[{language}] <p>We make <em>good</em> things.</p><div data-contentlink=\"{Find("Spring teaser")}\"></div>|" +
@@ -131,8 +132,8 @@ namespace AldaLio.Tests.EpiServer
             site.Platform.CallAsync("POST", $"standin/assignments/{project["Assignments"][0]["CynevexId"]}/finish").Wait();
             site.Platform.CallAsync("POST", $"standin/assignments/{project["Assignments"][1]["CynevexId"]}/cancel").Wait();
 
-            project = WaitFor(() => Records("AldaLio.Project").FirstOrDefault(p => (string)p["Title"] == "Cancel" && p["Assignments"].All(a => (int)a["TranslatedItems"][0]["Status"] != 1)));
-            Assert.Equal(new[] { "de-DE:3", "sv-SE:7" }, project["Assignments"].Select(a => $"{a["TargetLanguageMapping"]["CynevexLanguage"]}:{a["TranslatedItems"][0]["Status"]}"));
+            project = WaitFor(() => Records("AldaLio.Project").FirstOrDefault(p => (string)p["Title"] == "Cancel" && p["Assignments"].All(a => (int)a["TranslatedItems"][0]["Status"] != TranslatedItemStatus.Translating.Id)));
+            Assert.Equal(new[] { $"de-DE:{TranslatedItemStatus.Imported.Id}", $"sv-SE:{TranslatedItemStatus.TranslationCancelled.Id}" }, project["Assignments"].Select(a => $"{a["TargetLanguageMapping"]["CynevexLanguage"]}:{a["TranslatedItems"][0]["Status"]}"));
         }
 
         private JToken CreatedProject(string user, string title, params string[] others)
