@@ -8,6 +8,7 @@ using AldaLio.Connectors.Core.Project;
 using AldaLio.EpiServer.Translation.AddOn.Extensions;
 using AldaLio.EpiServer.Translation.AddOn.Helpers;
 using AldaLio.EpiServer.Translation.AddOn.Repository;
+using AldaLio.EpiServer.Translation.AddOn.Strategies.Transaction;
 
 namespace AldaLio.EpiServer.Translation.AddOn
 {
@@ -58,16 +59,11 @@ namespace AldaLio.EpiServer.Translation.AddOn
             var fields = new List<Field>();
             foreach (var metadata in metadatas)
             {
-                var property = GetPropertiesRecursively(content).FirstOrDefault(prop =>
-                {
-                    if (!(metadata.Id is MetadataPropertyId metadataPropertyId))
-                    {
-                        return prop.PropertyDefinitionID == metadata.Id.GetIntId();
-                    }
-
-                    return metadataPropertyId.PageTypeId == item.TemplateId.GetIntId() && 
-                           metadataPropertyId.MetadataPropertyName.Equals(prop.Name);
-                });
+                var property = metadata.Id is MetadataPropertyId metadataPropertyId
+                    ? content.Property.FirstOrDefault(prop =>
+                        metadataPropertyId.PageTypeId == item.TemplateId.GetIntId() && 
+                        metadataPropertyId.MetadataPropertyName.Equals(prop.Name))
+                    : content.FindProperty(metadata.Id.GetIntId());
 
                 if (property == null)
                 {
@@ -98,25 +94,6 @@ namespace AldaLio.EpiServer.Translation.AddOn
                 throw new System.Globalization.CultureNotFoundException();
             }
             return new LanguageMapping(cultureMapping.CynevexLanguage, cultureMapping.CmsLanguage);
-        }
-
-        private static IEnumerable<PropertyData> GetPropertiesRecursively(IContentData content)
-        {
-            foreach (var prop in content.Property)
-            {
-                yield return prop;
-            }
-
-            foreach (var prop in content.Property)
-            {
-                if (prop.Type == PropertyDataType.Block && prop.Value is IContentData block)
-                {
-                    foreach (var inner in GetPropertiesRecursively(block))
-                    {
-                        yield return inner;
-                    }
-                }
-            }
         }
 
         private static void AddPropertyFramesRecursively(IContentData content, ICollection<FieldMetadata> metadatas)
