@@ -1,5 +1,6 @@
 namespace AldaLio.Connectors.Core.Project
 {
+    using System;
     using System.Threading.Tasks;
     using Repository;
 
@@ -25,11 +26,18 @@ namespace AldaLio.Connectors.Core.Project
 
         public async void Monitor()
         {
-            var projects = projectRepository.GetProjectsInProgress();
-
-            foreach (var project in projects)
+            try
             {
-                await Monitor(project);
+                var projects = projectRepository.GetProjectsInProgress();
+
+                foreach (var project in projects)
+                {
+                    await Monitor(project);
+                }
+            }
+            catch (Exception e)
+            {
+                ConnectorContext.Log.Error("Failed to monitor projects in progress.", e);
             }
         }
 
