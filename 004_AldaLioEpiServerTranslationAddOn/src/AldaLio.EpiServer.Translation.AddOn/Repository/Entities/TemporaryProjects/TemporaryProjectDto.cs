@@ -39,7 +39,7 @@ namespace AldaLio.EpiServer.Translation.AddOn.Repository.Entities.TemporaryProje
 
         public TemporaryProject ToTemporaryProject()
         {
-            return new TemporaryProject(Id, Metadata.ToProjectMetadata(), BasketItems.Select(i => i.ToValidBasketItem()).ToList(), WordCount, IsDemoMode);
+            return new TemporaryProject(Id, Metadata.ToProjectMetadata(), BasketItems.Select(i => i.ToValidBasketItem()).ToList(), CreationDate.ParseAsIso8601Timestamp(), WordCount, IsDemoMode, ErrorMessage, null);
         }
     }
 }
