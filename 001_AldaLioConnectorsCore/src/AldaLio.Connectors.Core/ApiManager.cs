@@ -154,11 +154,11 @@ namespace AldaLio.Connectors.Core
                                                             metadata.PurchaseOrderNumber, metadata.Deadline, invoicingAccount, terminology, product, workarea);
                     }
                 }
-                catch (Exception ex)
-                {
-                    ConnectorContext.Log.Error($"Error occurred during project creation. Project ID: {projectId}.", ex);
-                    throw exceptionMapper.MapToConnectorException(ex);
-                }
+            }
+            catch (Exception ex)
+            {
+                ConnectorContext.Log.Error($"Error occurred during project creation. Project ID: {projectId}.", ex);
+                throw exceptionMapper.MapToConnectorException(ex);
             }
             finally
             {
